@@ -1,0 +1,21 @@
+using JetBrains.ReSharper.Psi.Tree;
+using JetBrains.Util;
+using SydeLor.RGreatEx.Resources;
+
+namespace SydeLor.RGreatEx.UI.Refactoring.MoveStringToResource
+{
+    internal interface IResourceFileSelector
+    {
+        [CanBeNull]
+        ResourceFile SelectedResourceFile { get; }
+
+        [CanBeNull]
+        string CurrentStringValue { get; }
+
+        /// <summary>
+        /// Never null; the literals the selector works with, possibly an empty array.
+        /// </summary>
+        [NotNull]
+        IExpression[] GetLiterals();
+    }
+}
