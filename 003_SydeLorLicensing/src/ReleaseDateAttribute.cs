@@ -1,15 +1,16 @@
 using System;
 using System.Globalization;
+using System.Reflection;
 
-namespace SydeLor.RGreatEx.Common
+namespace SydeLor.Licensing
 {
 	[AttributeUsageAttribute(AttributeTargets.Assembly)]
-	public class ReleaseInfoAttribute: Attribute
+	public class ReleaseDateAttribute: Attribute
 	{
 		const string FORMAT = "MM.dd.yyyy";
 		private readonly DateTime releaseDate;
 
-		public ReleaseInfoAttribute(string releaseDate)
+		public ReleaseDateAttribute(string releaseDate)
 		{
 			this.releaseDate = GetDate(releaseDate);
 		}
@@ -17,6 +18,15 @@ namespace SydeLor.RGreatEx.Common
 		public DateTime ReleaseDate
 		{
 			get { return this.releaseDate; }
+		}
+
+		/// <summary>
+		/// The release date of an assembly; DateTime.MinValue when it has no ReleaseDateAttribute.
+		/// </summary>
+		public static DateTime GetValue(Assembly assembly)
+		{
+			var attribute = (ReleaseDateAttribute) GetCustomAttribute(assembly, typeof (ReleaseDateAttribute));
+			return attribute == null ? DateTime.MinValue : attribute.ReleaseDate;
 		}
 
 		public static DateTime GetDate(string dateTime)

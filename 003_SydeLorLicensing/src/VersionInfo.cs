@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 
-namespace SydeLor.RGreatEx.Common
+namespace SydeLor.Licensing
 {
     public class VersionInfo
     {
@@ -29,7 +29,7 @@ namespace SydeLor.RGreatEx.Common
             foreach (XmlNode node in nodes)
             {
                 string versionText = node.Attributes["name"].InnerText;
-                DateTime date = ReleaseInfoAttribute.GetDate(node.Attributes["date"].InnerText);
+                DateTime date = ReleaseDateAttribute.GetDate(node.Attributes["date"].InnerText);
                 result.Add(new VersionInfo(productName, new Version(versionText), date));
             }
             return result;
