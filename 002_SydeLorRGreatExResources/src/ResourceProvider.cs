@@ -11,7 +11,6 @@ using JetBrains.Util;
 using SydeLor.RGreatEx.Common;
 using SydeLor.RGreatEx.Utils;
 using SydeLor.RGreatEx.Utils.Services;
-using SydeLor.RGreatEx.Utils.Settings;
 
 namespace SydeLor.RGreatEx.Resources
 {

@@ -52,6 +52,14 @@ namespace SydeLor.RGreatEx.Utils
         }
 
         [CanBeNull]
+        /// <summary>
+        /// Reads a file's text as it is on disk (the encoding from its byte order mark, else UTF-8).
+        /// </summary>
+        public static string ReadTextFromFile([NotNull] FileSystemPath path)
+        {
+            return System.IO.File.ReadAllText(path.FullPath);
+        }
+
         public static IFile GetPsi([NotNull] this IDocument document)
         {
             if (document == null)

@@ -189,7 +189,7 @@ namespace SydeLor.RGreatEx.Utils
         if (range.Length == 0)
         {
           range = psiFile.Translate(new DocumentRange(document, range.StartOffset));
-          if (range.IsValid)
+          if (range.IsValid())
           {
             // The line start is taken from document coordinates of the translated offset, and the
             // tree walk compares it with tree offsets. This assumes the two offset spaces agree at
@@ -220,7 +220,7 @@ namespace SydeLor.RGreatEx.Utils
       Assertion.IsNotNull(file, "file");
 
       TextRange sourceRange = file.Translate(range);
-      if (sourceRange.IsValid)
+      if (sourceRange.IsValid())
       {
         // The range end is exclusive, so the last covered character sits at EndOffset - 1. A
         // zero-length range therefore looks up the token before its start.
@@ -359,7 +359,7 @@ namespace SydeLor.RGreatEx.Utils
     /// <param name="point">Point.</param>
     public static void GoTo(DocumentRange point)
     {
-      if (point.IsValid)
+      if (point.IsValid())
       {
         ISolution solution = SolutionManager.Instance.CurrentSolution;
         IProjectFile projectFile = DocumentManager.GetInstance(solution).GetProjectFile(point.Document);
@@ -475,6 +475,11 @@ namespace SydeLor.RGreatEx.Utils
     /// Thus used to dump all caches while some VS API not available at write lock.
     /// </summary>
     /// <param name="solution">The solution.</param>
+    public static bool CommitAllDocuments()
+    {
+      return CommitAllDocuments(SolutionManager.Instance.CurrentSolution);
+    }
+
     public static bool CommitAllDocuments(ISolution solution)
     {
       Assertion.IsNotNull(solution, "solution");
@@ -520,6 +525,11 @@ namespace SydeLor.RGreatEx.Utils
     /// <summary>
     /// Refreshes all current reSharper actions (e.g. underlinings).
     /// </summary>
+    public static void RefreshHighlightings()
+    {
+      RefreshHighlightings(SolutionManager.Instance.CurrentSolution);
+    }
+
     public static void RefreshHighlightings(ISolution solution)
     {
       Assertion.IsNotNull(solution, "solution");
@@ -654,6 +664,11 @@ namespace SydeLor.RGreatEx.Utils
     /// <param name="commandName">Name of the command.</param>
     /// <param name="transactionHandler">The transaction handler.</param>
     /// <param name="args">Arguments.</param>
+    public static void DoTransaction(string commandName, TransactionHandler transactionHandler, params object[] args)
+    {
+      DoTransaction(SolutionManager.Instance.CurrentSolution, commandName, transactionHandler, args);
+    }
+
     public static void DoTransaction(ISolution solution, string commandName, TransactionHandler transactionHandler, params object[] args)
     {
       PsiManager psiManager = PsiManager.GetInstance(solution);
@@ -738,7 +753,7 @@ namespace SydeLor.RGreatEx.Utils
       return finded;
     }
 
-    private static IExpression FindLargestExpression(IElement file, int offset, int lineStart)
+    internal static IExpression FindLargestExpression(IElement file, int offset, int lineStart)
     {
       Assertion.IsNotNull(file, "file");
 

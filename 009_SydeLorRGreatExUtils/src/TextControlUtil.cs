@@ -40,7 +40,7 @@ namespace SydeLor.RGreatEx.Utils
                 else
                 {
                     DocumentRange documentRange = new DocumentRange(textControl.Document, range);
-                    return PsiUtil.GetInRange<IExpression>(file, documentRange);
+                    return PsiUtil.GetExpressionInRange(file, documentRange);
                 }
             }
 

@@ -5,7 +5,6 @@ using JetBrains.ReSharper.Psi.Tree;
 using JetBrains.Util;
 
 using SydeLor.RGreatEx.Options;
-using SydeLor.RGreatEx.Constants;
 using SydeLor.RGreatEx.Services.PSI;
 using SydeLor.RGreatEx.Services;
 

@@ -4,7 +4,6 @@ using System.Text;
 using JetBrains.ReSharper.Psi.Tree;
 using JetBrains.Util;
 using SydeLor.RGreatEx.i18n;
-using SydeLor.RGreatEx.Services.Options;
 using SydeLor.RGreatEx.Services.PSI;
 using SydeLor.RGreatEx.Utils;
 using StringUtil=SydeLor.RGreatEx.Utils.StringUtil;

@@ -18,8 +18,6 @@ using JetBrains.ReSharper.Psi.Xml.Tree;
 using JetBrains.ReSharper.Refactorings.ChangeSignature;
 using JetBrains.ReSharper.Feature.Services.Daemon;
 using SydeLor.Annotations;
-using SydeLor.RGreatEx.Services.Formatting;
-using SydeLor.RGreatEx.Services.Invokation;
 using SydeLor.RGreatEx.Services.PSI;
 using SydeLor.RGreatEx.Services.Visitors;
 using SydeLor.RGreatEx.Resources;

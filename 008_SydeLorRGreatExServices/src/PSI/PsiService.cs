@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using SydeLor.Annotations;
-using SydeLor.RGreatEx.Common.InjectableEntities;
 using SydeLor.RGreatEx.Common.Util;
 using SydeLor.RGreatEx.Common.Util.CSharp;
 using JetBrains.ProjectModel;
@@ -441,7 +440,7 @@ namespace SydeLor.RGreatEx.Services.PSI
 
     public virtual StringKind GetStringKind([CanBeNull] IExpression stringLiteral)
     {
-      return IsRegularString(stringLiteral) ? StringKind.Regular : StringKind.None;
+      return IsRegularString(stringLiteral) ? StringKind.Regular : StringKind.Unknown;
     }
 
     public virtual bool IsRegularString([CanBeNull] IExpression stringLiteral)

@@ -1,6 +1,5 @@
 namespace SydeLor.RGreatEx.Utils.Services {
     using System.Collections.Generic;
-    using System.Linq;
 
     using JetBrains.ReSharper.Psi;
     using JetBrains.Util;

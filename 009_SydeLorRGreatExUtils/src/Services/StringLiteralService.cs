@@ -2,7 +2,6 @@ namespace SydeLor.RGreatEx.Utils.Services
 {
 #region
   using System;
-  using Common.DataStructures;
   using Common.Util.CSharp;
   using JetBrains.ReSharper.Psi;
   using JetBrains.ReSharper.Psi.Resolve;

@@ -220,7 +220,7 @@ namespace SydeLor.RGreatEx.Utils.Visitors
 				DocumentRange occurenceRange = file.GetDocumentRange(treeTextRange);
 				// Literals whose range cannot be mapped to the document are dropped by returning
 				// null.
-				if (occurenceRange.IsValid)
+				if (occurenceRange.IsValid())
 				{
 					var occurence = new FindResultText(file, occurenceRange);
 					return new StringLiteralDescriptor(occurence, expression);

@@ -17,9 +17,6 @@ using SydeLor.RGreatEx.Utils.Visitors;
 using JetBrains.Util;
 using JetBrains.Text;
 using SydeLor.Annotations;
-using SydeLor.RGreatEx.Utils.Configuration;
-using SydeLor.RGreatEx.Utils.Optimization;
-using SydeLor.RGreatEx.Utils.Paths;
 using XmlElementFactory=JetBrains.ReSharper.Psi.Xml.Parsing.XmlElementFactory;
 
 namespace SydeLor.RGreatEx.Utils.Xml {

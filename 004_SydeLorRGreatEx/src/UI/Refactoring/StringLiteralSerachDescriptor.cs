@@ -4,7 +4,6 @@ using JetBrains.ReSharper.CodeView.Occurences;
 using JetBrains.Shell.Progress;
 using JetBrains.Util.DataStructures.TreeModel;
 
-using SydeLor.RGreatEx.Common.CSharp.Refactoring;
 
 namespace SydeLor.RGreatEx.UI.Refactoring
 {
