@@ -92,7 +92,7 @@ namespace SydeLor.RGreatEx.i18n {
       {
         var file = PsiManager.PsiFile(projectFile);
         if (file != null) {
-          file.OptimizeUsings(expression, progressIndicator);
+          PsiUtil.OptimizeUsings(expression, file, progressIndicator);
           return true;
         }
       }
@@ -109,7 +109,7 @@ namespace SydeLor.RGreatEx.i18n {
       if (projectFile.IsValid) {
         var file = PsiManager.PsiFile(projectFile);
         if (file != null) {
-          file.OptimizeUsings(progressIndicator);
+          PsiUtil.OptimizeUsings(file, progressIndicator);
           return true;
         }
       }

@@ -140,7 +140,7 @@ namespace SydeLor.RGreatEx.i18n
 		{
 			get
 			{
-				return CustomToolProperty.GetCustomToolProperty(this.ProjectFile);
+				return CustomToolProperty.GetByProjectFile(this.ProjectFile);
 			}
 		}
 

@@ -470,16 +470,55 @@ namespace SydeLor.RGreatEx.Utils
     }
 
     /// <summary>
-    /// This call is used to wait till all caches are commited to disk.
-    /// This is active wait, it carefully handles read "and write" lock and restore it at exit
-    /// Thus used to dump all caches while some VS API not available at write lock.
+    /// Determines whether strings come from the same resource file.
     /// </summary>
-    /// <param name="solution">The solution.</param>
+    /// <param name="strings">The strings strings to check.</param>
+    /// <param name="stringsFile">The common string file.</param>
+    /// <returns>True if they come from the same file</returns>
+    public static bool FromOneFile(IExpression[] strings, out IFile stringsFile)
+    {
+      // Collects the distinct containing files; the capacity is only a sizing hint.
+      JetBrains.Util.HashSet<IFile> files = new JetBrains.Util.HashSet<IFile>(strings.Length);
+      stringsFile = null;
+      foreach (IExpression stringLiteral in strings)
+      {
+        // Invalid expressions are skipped and take no part in the decision, so an array of
+        // only invalid expressions yields false with a null out file.
+        if (stringLiteral.IsValid())
+        {
+          IFile file = stringLiteral.GetContainingFile();
+          // Adding is allowed while at most one file is held; a second distinct file
+          // raises the count to 2, and the next valid literal then returns false.
+          // Example: literals in A, B, A add A then B, and the third sees a count of 2.
+          if (files.Count <= 1)
+          {
+            files.Add(file);
+            // Holds the last file added, which is only meaningful when the method
+            // returns true.
+            stringsFile = file;
+          }
+          else
+          {
+            return false;
+          }
+        }
+      }
+      // An empty array leaves the set empty and gives false; two distinct files that end the
+      // loop also give false through the count.
+      return (files.Count == 1);
+    }
+
     public static bool CommitAllDocuments()
     {
       return CommitAllDocuments(SolutionManager.Instance.CurrentSolution);
     }
 
+    /// <summary>
+    /// This call is used to wait till all caches are commited to disk.
+    /// This is active wait, it carefully handles read "and write" lock and restore it at exit
+    /// Thus used to dump all caches while some VS API not available at write lock.
+    /// </summary>
+    /// <param name="solution">The solution.</param>
     public static bool CommitAllDocuments(ISolution solution)
     {
       Assertion.IsNotNull(solution, "solution");

@@ -40,6 +40,10 @@ namespace SydeLor.RGreatEx.Utils {
         /// Returns the first cached type whose module name equals assemblyName, or null when the
         /// manager, the cache or a match is absent.
         /// </summary>
+        public static ITypeElement FindTypeElement(string assemblyName, string typeName) {
+            return FindTypeElement(SolutionManager.Instance.CurrentSolution, assemblyName, typeName);
+        }
+
         public static ITypeElement FindTypeElement(ISolution solution, string assemblyName, string typeName) {
             Assertion.IsNotNull(solution, "solution");
             Assertion.IsNotNullOrEmpty(assemblyName, "assemblyName");

@@ -9,6 +9,7 @@ using SydeLor.Annotations;
 using SydeLor.RGreatEx.Utils;
 using SydeLor.RGreatEx.Utils.Xml;
 
+using XmlPsiUtil = SydeLor.RGreatEx.Utils.Xml.XmlPsiUtil;
 namespace SydeLor.RGreatEx.i18n.XmlResource
 {
     /// <summary>

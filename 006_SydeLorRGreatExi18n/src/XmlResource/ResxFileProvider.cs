@@ -10,6 +10,7 @@ using SydeLor.RGreatEx.Utils;
 using SydeLor.RGreatEx.Utils.Xml;
 using JetBrains.Application;
 
+using XmlPsiUtil = SydeLor.RGreatEx.Utils.Xml.XmlPsiUtil;
 namespace SydeLor.RGreatEx.i18n.XmlResource {
   /// <summary>
   /// The resource provider handles resource accessors of all types handled in 

@@ -21,6 +21,7 @@ using SydeLor.Annotations;
 using SydeLor.RGreatEx.Services.PSI;
 using SydeLor.RGreatEx.Services.Visitors;
 using SydeLor.RGreatEx.Resources;
+using SydeLor.RGreatEx.Resources.Microsoft;
 using SydeLor.RGreatEx.Utils;
 using SydeLor.RGreatEx.Utils.Xml;
 
@@ -369,7 +370,7 @@ namespace SydeLor.RGreatEx.i18n.XmlResource
       {
         // Disposing the writer flushes it into the StringBuilder, so the text must be read after
         // this block ends.
-        using (var resXWriter = new ResxWriter(writer))
+        using (var resXWriter = new ResxWriter(new StringWriter(sb)) { Formatting = Formatting.Indented })
         {
           xml.WriteContentTo(resXWriter);
         }

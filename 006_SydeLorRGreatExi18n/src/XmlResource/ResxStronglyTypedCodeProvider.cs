@@ -5,6 +5,7 @@ using SydeLor.Annotations;
 using SydeLor.RGreatEx.i18n.XmlResource.SafeResx;
 using SydeLor.RGreatEx.Services.PSI;
 using SydeLor.RGreatEx.Services.Visitors;
+using SydeLor.RGreatEx.Resources;
 using SydeLor.RGreatEx.Utils;
 using JetBrains.DocumentModel;
 using JetBrains.Application.Progress;

@@ -161,7 +161,6 @@ namespace JetBrains.ReSharper.Psi.ExtensionsAPI.Tree
       return best ?? file.FindElementContaining(range);
     }
   }
-
 }
 
 namespace JetBrains.ReSharper.Psi.ExtensionsAPI
@@ -188,12 +187,15 @@ namespace JetBrains.ReSharper.Psi.ExtensionsAPI
       return FileElement.NodeAt(newFile, new TextRange(range.StartOffset, range.StartOffset + text.Length));
     }
   }
+}
 
+namespace JetBrains.ReSharper.Psi.ExtensionsAPI.Tree
+{
   public static class ModificationUtil
   {
     public static ITreeNode ReplaceChild(ITreeNode oldChild, ITreeNode newChild)
     {
-      return LowLevelModificationUtil.ReplaceChildRange(oldChild, oldChild, newChild);
+      return JetBrains.ReSharper.Psi.ExtensionsAPI.LowLevelModificationUtil.ReplaceChildRange(oldChild, oldChild, newChild);
     }
   }
 }

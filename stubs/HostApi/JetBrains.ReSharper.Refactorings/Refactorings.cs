@@ -237,6 +237,12 @@ namespace JetBrains.ReSharper.Refactorings.Rename
     public IDeclaredElement DeclaredElement { get; protected set; }
     public string NewName { get; private set; }
 
+    /// <summary>Renames this element and its references as part of the refactoring.</summary>
+    public virtual void Rename(RenameRefactoring executer, IProgressIndicator progressIndicator, bool hasConflictsWithDeclarations)
+    {
+      RenameRefactoring.Engine(new RenameRefactoring(new[] { this }), progressIndicator);
+    }
+
     public static IList<Pair<IDeclaredElement, string>> GetPairs(IList<AtomicRenameBase> renames, bool withSimilar)
     {
       return renames.Select(r => new Pair<IDeclaredElement, string>(r.DeclaredElement, r.NewName)).ToList();

@@ -242,6 +242,16 @@ namespace SydeLor.RGreatEx.Resources
 		}
 
 		/// <summary>
+		/// The names the generator uses (see NameIsUsed).
+		/// </summary>
+		public static class Names
+		{
+			public static bool IsUsed(string name) { return NameIsUsed(name); }
+
+			public static bool IsUsed(string name, string typeName) { return NameIsUsed(name, typeName); }
+		}
+
+		/// <summary>
 		/// Adds attribute information for generated class
 		/// </summary>
 		private static void AddAttributesForWrapper(CodeTypeMember typeMember) {

@@ -100,10 +100,10 @@ namespace SydeLor.RGreatEx.i18n.XmlResource.Aspx
                     IMethod methodTemplate = FindMethod("UI.TemplateControl");
                     IMethod methodHttpContext = FindMethod("HttpContext");
                     UntypedResourceAccess untypedAccess = (UntypedResourceAccess)accessor.Accessor;
-                    if(methodTemplate != null && PsiUtil.IsAccessed(expression, methodTemplate))
+                    if(methodTemplate != null && TypeUtil.IsAccessed(expression, methodTemplate))
                         return psiService.CreateExpression(psiModule, string.Format("$0(\"{0}\", \"{1}\").ToString()", untypedAccess.ClassKey, untypedAccess.Key), new object[] { methodTemplate });
 
-                    if (methodHttpContext != null && PsiUtil.IsAccessed(expression, methodHttpContext))
+                    if (methodHttpContext != null && TypeUtil.IsAccessed(expression, methodHttpContext))
                         return psiService.CreateExpression(psiModule, string.Format("$0(\"{0}\", \"{1}\").ToString()", untypedAccess.ClassKey, untypedAccess.Key), new object[] { methodHttpContext });
                 }
             }

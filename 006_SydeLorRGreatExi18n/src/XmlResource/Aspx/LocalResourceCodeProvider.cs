@@ -86,7 +86,7 @@ namespace SydeLor.RGreatEx.i18n.XmlResource.Aspx
 
                         foreach (var expression in strings)
                         {
-                            if (!PsiUtil.IsAccessed(expression, method))
+                            if (!TypeUtil.IsAccessed(expression, method))
                                 return false;
                         }
 

@@ -6,6 +6,7 @@ using JetBrains.ReSharper.Psi;
 using JetBrains.ReSharper.Psi.Tree;
 using SydeLor.Annotations;
 using SydeLor.RGreatEx.Services.PSI;
+using SydeLor.RGreatEx.Resources;
 using SydeLor.RGreatEx.Utils.CodeDomUtil;
 using SydeLor.RGreatEx.i18n.XmlResource;
 
