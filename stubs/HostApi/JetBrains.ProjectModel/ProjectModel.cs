@@ -179,6 +179,9 @@ namespace JetBrains.ProjectModel
       return synchronizer;
     }
 
+    /// <summary>How the host gets the Visual Studio hierarchy of a project item.</summary>
+    public static Func<IProjectItem, Microsoft.VisualStudio.Shell.Interop.IVsHierarchy> HierarchyFactory;
+
     public void AddProjectModelEventHandler(IProject project, IProjectModelEventHandler handler) { handlers.Add(new KeyValuePair<IProject, IProjectModelEventHandler>(project, handler)); }
     public void RemoveProjectModelEventHandler(IProjectModelEventHandler handler) { handlers.RemoveAll(pair => pair.Value == handler); }
 
@@ -191,7 +194,7 @@ namespace JetBrains.ProjectModel
 
     public void GetHierarchyAndItemIDByProjectItem(IProjectItem item, out Microsoft.VisualStudio.Shell.Interop.IVsHierarchy hierarchy, out uint itemId)
     {
-      hierarchy = null;
+      hierarchy = HierarchyFactory == null ? null : HierarchyFactory(item);
       itemId = 0;
     }
   }

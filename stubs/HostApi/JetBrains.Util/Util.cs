@@ -191,6 +191,8 @@ namespace JetBrains.Util
     public override bool Equals(object obj) { var other = obj as FileSystemPath; return other != null && other.FullPath == FullPath; }
     public override int GetHashCode() { return FullPath.GetHashCode(); }
     public override string ToString() { return FullPath; }
+    public static bool operator ==(FileSystemPath left, FileSystemPath right) { return Equals(left, right); }
+    public static bool operator !=(FileSystemPath left, FileSystemPath right) { return !Equals(left, right); }
   }
 
   public enum EnsureWritableResult { SUCCESS, CANCEL, CANCELED = CANCEL, CANCELLED = CANCEL, FAILED, FAILURE = FAILED, InterruptedByUser = CANCEL }
