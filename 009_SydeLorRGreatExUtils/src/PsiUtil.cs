@@ -508,6 +508,18 @@ namespace SydeLor.RGreatEx.Utils
       return (files.Count == 1);
     }
 
+    /// <summary>
+    /// True when the offset lies on the operator sign of the binary expression.
+    /// </summary>
+    public static bool IsCursorAtSign<T>(T expression, int offset) where T : IBinaryExpression
+    {
+      ITokenNode sign = expression == null ? null : expression.ToTreeNode().OperatorSign;
+      if (sign == null)
+        return false;
+      TextRange range = sign.GetTreeTextRange();
+      return range.StartOffset <= offset && offset <= range.EndOffset;
+    }
+
     public static bool CommitAllDocuments()
     {
       return CommitAllDocuments(SolutionManager.Instance.CurrentSolution);

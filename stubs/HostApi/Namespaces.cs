@@ -6,7 +6,6 @@ namespace JetBrains.CommonControls { internal class Placeholder { } }
 namespace JetBrains.Diagnostics { internal class Placeholder { } }
 namespace JetBrains.NewRefactorings.Util { internal class Placeholder { } }
 namespace JetBrains.ProjectModel.Model2.Assemblies.Interfaces { internal class Placeholder { } }
-namespace JetBrains.ReSharper { internal class Placeholder { } }
 namespace JetBrains.ReSharper.CodeInsight { internal class Placeholder { } }
 namespace JetBrains.ReSharper.CodeView.Occurences.Util { internal class Placeholder { } }
 namespace JetBrains.ReSharper.Daemon.ContextActions { internal class Placeholder { } }

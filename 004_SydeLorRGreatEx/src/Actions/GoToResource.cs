@@ -8,8 +8,7 @@ using JetBrains.ReSharper.Psi.Tree;
 using JetBrains.ReSharper.Refactorings.Workflow;
 using JetBrains.TextControl;
 using JetBrains.Util;
-using SydeLor.RGreatEx.Actions.Common
-    ;
+using DataConstants = JetBrains.IDE.DataConstants;
 using SydeLor.RGreatEx.Components
     ;
 using SydeLor.RGreatEx.i18n
@@ -60,7 +59,7 @@ namespace SydeLor.RGreatEx.Actions
                 nextExecute();
         }
 
-        protected override RefactoringWorkflow CreateRefactoringWorkflow()
+        protected override IRefactoringWorkflow CreateRefactoringWorkflow()
         {
             return null;
         }

@@ -62,14 +62,14 @@ namespace SydeLor.RGreatEx.Components
 			if (!readed)
 			{
 				nonLocalizable.Clear();
-				AddElementInfo(MemberInfo.CreateConstructor(typeof(ArgumentException).FullName, "paramName"));
-				AddElementInfo(MemberInfo.CreateConstructor(typeof(ArgumentNullException).FullName, "paramName"));
-				AddElementInfo(MemberInfo.CreateConstructor(typeof(ArgumentOutOfRangeException).FullName, "paramName"));
+				AddNonLocalizableElementInfo(MemberInfo.CreateConstructor(typeof(ArgumentException).FullName, "paramName"));
+				AddNonLocalizableElementInfo(MemberInfo.CreateConstructor(typeof(ArgumentNullException).FullName, "paramName"));
+				AddNonLocalizableElementInfo(MemberInfo.CreateConstructor(typeof(ArgumentOutOfRangeException).FullName, "paramName"));
 
-				AddElementInfo(MemberInfo.CreateMethod(typeof(System.Web.UI.TemplateControl).FullName, "GetLocalResourceObject"));
-				AddElementInfo(MemberInfo.CreateMethod(typeof(System.Web.UI.TemplateControl).FullName, "GetGlobalResourceObject"));
-				AddElementInfo(MemberInfo.CreateMethod(typeof(System.Web.HttpContext).FullName, "GetLocalResourceObject"));
-				AddElementInfo(MemberInfo.CreateMethod(typeof(System.Web.HttpContext).FullName, "GetGlobalResourceObject"));
+				AddNonLocalizableElementInfo(MemberInfo.CreateMethod(typeof(System.Web.UI.TemplateControl).FullName, "GetLocalResourceObject"));
+				AddNonLocalizableElementInfo(MemberInfo.CreateMethod(typeof(System.Web.UI.TemplateControl).FullName, "GetGlobalResourceObject"));
+				AddNonLocalizableElementInfo(MemberInfo.CreateMethod(typeof(System.Web.HttpContext).FullName, "GetLocalResourceObject"));
+				AddNonLocalizableElementInfo(MemberInfo.CreateMethod(typeof(System.Web.HttpContext).FullName, "GetGlobalResourceObject"));
 			}
 		}
 
@@ -123,19 +123,19 @@ namespace SydeLor.RGreatEx.Components
 					foreach (XmlElement methodElement in element.SelectNodes(MethodTag))
 					{
 						MemberInfo elementInfo = MemberInfo.CreateMethod(methodElement.Attributes[TypeNameAttribute].Value, methodElement.Attributes[NameAttribute].Value, GetArguments(methodElement));
-						AddElementInfo(elementInfo);
+						AddNonLocalizableElementInfo(elementInfo);
 					}
 
 					foreach (XmlElement propertyElement in element.SelectNodes(PropertyTag))
 					{
 						MemberInfo elementInfo = MemberInfo.CreateProperty(propertyElement.Attributes[TypeNameAttribute].Value, propertyElement.Attributes[NameAttribute].Value, GetArguments(propertyElement));
-						AddElementInfo(elementInfo);
+						AddNonLocalizableElementInfo(elementInfo);
 					}
 
 					foreach (XmlElement ctorElement in element.SelectNodes(ConstructorTag))
 					{
 						MemberInfo elementInfo = MemberInfo.CreateConstructor(ctorElement.Attributes[TypeNameAttribute].Value, GetArguments(ctorElement));
-						AddElementInfo(elementInfo);
+						AddNonLocalizableElementInfo(elementInfo);
 					}
 				}
 				finally
@@ -171,7 +171,7 @@ namespace SydeLor.RGreatEx.Components
 		/// Adding a member that is already listed merges its argument names into the existing entry
 		/// instead of replacing it.
 		/// </summary>
-		public void AddElementInfo(MemberInfo memberInfo)
+		public void AddNonLocalizableElementInfo(MemberInfo memberInfo)
 		{
 			Assertion.IsNotNull(memberInfo, "memberInfo");
 			lock (lockObject)
@@ -292,13 +292,13 @@ namespace SydeLor.RGreatEx.Components
 			// Unknown member kinds are saved as methods.
 			switch (memberInfo.MemberKind)
 			{
-				case MemberKind.CONSTRUCTOR:
+				case MemberKind.Constructor:
 					WriteConstructor(memberInfo, element);
 					break;
-				case MemberKind.METHOD:
+				case MemberKind.Method:
 					WriteMethod(memberInfo, element);
 					break;
-				case MemberKind.PROPERTY:
+				case MemberKind.Property:
 					WriteProperty(memberInfo, element);
 					break;
 				default:

@@ -4,7 +4,7 @@ namespace SydeLor.RGreatEx.Components
 	using JetBrains.ProjectModel;
 	
 
-	using SydeLor.RGreatEx.Resources.Microsoft;
+	using SydeLor.RGreatEx.i18n.XmlResource;
 
 
 	/// <summary>
@@ -23,7 +23,7 @@ namespace SydeLor.RGreatEx.Components
 		{
 			// Only the ResX factory is registered, so RegisterResourceProviders creates providers
 			// from it alone.
-			providerFactories.Add(new ResXFileProviderFactory());
+			providerFactories.Add(new ResxFileProviderFactory());
 		}
 	}
 }

@@ -8,10 +8,10 @@ using JetBrains.ReSharper.Psi.Tree;
 using JetBrains.Util;
 
 using SydeLor.RGreatEx.Resources;
+using SydeLor.RGreatEx.i18n;
 using SydeLor.RGreatEx.Utils;
 using JetBrains.VSAddin.ProjectModel;
 using JetBrains.ReSharper.Editor;
-using SydeLor.RGreatEx.Resources.Microsoft;
 
 namespace SydeLor.RGreatEx.Components
 {
@@ -303,6 +303,59 @@ namespace SydeLor.RGreatEx.Components
     }
 
     public abstract ResourceProvider GetResourceProvider(ResourceFile resourceFile);
+
+    /// <summary>
+    /// The first provider that supports the file and that the selector accepts; ResourceProvider.Null when none.
+    /// </summary>
+    public ResourceProvider GetResourceProvider(ResourceFile resourceFile, Predicate<ResourceProvider> selector)
+    {
+      Assertion.IsNotNull(resourceFile, "resourceFile");
+      foreach (ResourceProvider provider in ResourceProviders)
+        if (provider.IsSupported(resourceFile.ProjectFile) && selector(provider))
+          return provider;
+      return ResourceProvider.Null;
+    }
+
+    /// <summary>
+    /// The resource file that the usage (a resource accessor or lookup) reads, from the manager of the file's project.
+    /// </summary>
+    public ResourceFile FindResourceByUsage(IElement usage)
+    {
+      if (usage != null)
+        foreach (ResourceProvider provider in ResourceProviders)
+          foreach (IProjectFile file in provider.FindResourcesByUsage(usage))
+          {
+            ResourceFile resourceFile = GetInstance(file.GetProject()).FindAvailableResourceFile(file);
+            if (resourceFile != null)
+              return resourceFile;
+          }
+      return null;
+    }
+
+    /// <summary>
+    /// The default culture file of a culture-specific one (Strings.resx for Strings.de.resx), or null.
+    /// </summary>
+    public ResourceFile FindDefaultCultureResource(ResourceFile resourceFile)
+    {
+      Assertion.IsNotNull(resourceFile, "resourceFile");
+      foreach (ResourceFile file in GetInstance(resourceFile.ProjectFile.GetProject()).ResourceFiles)
+        if (resourceFile.IsCultureSpecificFor(file))
+          return file;
+      return null;
+    }
+
+    /// <summary>
+    /// The culture-specific files of a default culture file.
+    /// </summary>
+    public ICollection<ResourceFile> FindCultureSpecificResources(ResourceFile resourceFile)
+    {
+      Assertion.IsNotNull(resourceFile, "resourceFile");
+      var result = new List<ResourceFile>();
+      foreach (ResourceFile file in GetInstance(resourceFile.ProjectFile.GetProject()).ResourceFiles)
+        if (file.IsCultureSpecificFor(resourceFile))
+          result.Add(file);
+      return result;
+    }
     public abstract ResourceCodeProvider GetCodeProvider(ResourceFile resourceFile);
     public abstract bool CanGetCode(ResourceFile resourceFile, params IExpression[] strings);
 
@@ -339,7 +392,7 @@ namespace SydeLor.RGreatEx.Components
     {
       if (resourceProject != null)
       {
-        FindResource(resourceProject, codeProject, resources);
+        FindResource(codeProject, resourceProject, resources);
 
         foreach (IProjectReference reference in resourceProject.GetProjectReferences())
         {

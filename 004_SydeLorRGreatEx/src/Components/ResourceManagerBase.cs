@@ -11,6 +11,7 @@ namespace SydeLor.RGreatEx.Components
 	using JetBrains.VSAddin.ProjectModel;
 
 	using SydeLor.RGreatEx.Resources;
+	using SydeLor.RGreatEx.i18n;
 	using SydeLor.RGreatEx.Utils;
 	using SydeLor.RGreatEx.Utils.Visitors;
 
@@ -444,7 +445,7 @@ namespace SydeLor.RGreatEx.Components
 			foreach (ResourceProvider provider in resourceProviders)
 				if (provider.IsSupported(resourceFile.ProjectFile))
 					foreach (ResourceCodeProvider codeProvider in provider.CodeProviders)
-						if (codeProvider.CanGetCode(resourceFile))
+						if (codeProvider.Supported(resourceFile))
 							return codeProvider;
 			return ResourceCodeProvider.NULL;
 		}
@@ -461,7 +462,7 @@ namespace SydeLor.RGreatEx.Components
 		{
 			bool isCan = false;
 			foreach (ResourceProvider provider in resourceProviders)
-				isCan = isCan || provider.GetCodeProvider(resourceFile).CanGetCodeForStrings(resourceFile, strings);
+				isCan = isCan || provider.CanGetCodeForStrings(resourceFile, strings);
 			return isCan;
 		}
 		#endregion

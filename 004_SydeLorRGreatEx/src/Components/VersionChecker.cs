@@ -9,6 +9,7 @@ using JetBrains.Shell;
 using JetBrains.UI.Shell;
 using JetBrains.Util;
 using SydeLor.RGreatEx.Common;
+using SydeLor.Licensing;
 using SydeLor.RGreatEx.Options;
 using SydeLor.RGreatEx.UI;
 
@@ -16,7 +17,7 @@ namespace SydeLor.RGreatEx.Components
 {
   [ShellComponentInterface(ProgramConfigurations.ALL)]
   [ShellComponentImplementation]
-  internal sealed class VersionChecker : IShellComponent
+  internal sealed class VersionChecker : VersionCheckerBase, IShellComponent
   {
     /// <summary>
     /// Sentinel returned when the running version or the downloaded list is unavailable; callers
@@ -57,7 +58,17 @@ namespace SydeLor.RGreatEx.Components
     {
     }
 
-    public static VersionInfo GetCurrentVersion()
+    public override string ProductName
+    {
+      get { return "RGreatEx"; }
+    }
+
+    public override string DownloadUrl
+    {
+      get { return "http://www.sydelor.example/Downloads/"; }
+    }
+
+    public override VersionInfo GetCurrentVersion()
     {
       try
       {
@@ -75,13 +86,13 @@ namespace SydeLor.RGreatEx.Components
       }
     }
 
-    public static ReleaseInfoAttribute ReleaseInfo
+    public static ReleaseDateAttribute ReleaseInfo
     {
       get
       {
         var result =
-          (ReleaseInfoAttribute)Attribute.GetCustomAttribute(typeof (VersionChecker).Assembly,
-            typeof (ReleaseInfoAttribute));
+          (ReleaseDateAttribute)Attribute.GetCustomAttribute(typeof (VersionChecker).Assembly,
+            typeof (ReleaseDateAttribute));
         return result;
       }
     }
@@ -90,7 +101,7 @@ namespace SydeLor.RGreatEx.Components
     /// Relies on LoadData sorting the list newest first; returns NULL_VERSION when nothing was
     /// loaded.
     /// </summary>
-    public VersionInfo GetLastVersion()
+    public override VersionInfo GetLastVersion()
     {
       if (versionInfos_.Count > 0)
         return versionInfos_[0];

@@ -3,7 +3,7 @@ namespace SydeLor.RGreatEx.Components {
   using JetBrains.ProjectModel;
   using SydeLor.RGreatEx.Resources;
   using SydeLor.RGreatEx.Utils;
-  using SydeLor.RGreatEx.Resources.Microsoft.AspNet;
+  using SydeLor.RGreatEx.i18n.Aspx;
 
   /// <summary>
   /// Registered only for web site projects. It adds the ASP.NET resx provider factory on top of the
@@ -15,7 +15,7 @@ namespace SydeLor.RGreatEx.Components {
     : ResourceManagerBase {
     public WebFolderResourceManager(IProject project)
       : base(project) {
-        providerFactories.Add(new AspNetResXFileProviderFactory());
+        providerFactories.Add(new AspxResxFileProviderFactory());
     }
     public override IProject WebSiteProject {
       // Resources for a web site live in the root project, so a nested project is mapped up to it.

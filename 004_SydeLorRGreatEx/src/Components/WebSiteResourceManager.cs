@@ -5,7 +5,7 @@ using JetBrains.ProjectModel;
 using JetBrains.Shell;
 using JetBrains.Util;
 using JetBrains.VSAddin.ProjectModel;
-using SydeLor.RGreatEx.Resources.Microsoft.AspNet;
+using SydeLor.RGreatEx.i18n.Aspx;
 
 namespace SydeLor.RGreatEx.Components
 {
@@ -16,7 +16,7 @@ namespace SydeLor.RGreatEx.Components
     public WebSiteResourceManager(IProject project)
       : base(project)
     {
-      providerFactories.Add( new AspNetResXFileProviderFactory());
+      providerFactories.Add( new AspxResxFileProviderFactory());
     }
 
     /// <summary>

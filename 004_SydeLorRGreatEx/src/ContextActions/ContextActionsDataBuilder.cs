@@ -4,6 +4,7 @@ using JetBrains.ReSharper.TextControl;
 using JetBrains.Util;
 using SydeLor.RGreatEx.Components;
 using SydeLor.RGreatEx.Resources;
+using SydeLor.RGreatEx.i18n;
 
 namespace SydeLor.RGreatEx.ContextActions
 {

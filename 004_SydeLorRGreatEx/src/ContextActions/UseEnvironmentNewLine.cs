@@ -86,7 +86,7 @@ namespace SydeLor.RGreatEx.ContextActions
 
                         // Optimizes using directives
                         if (expression != null)
-                            PsiUtil.OptimizeUsings(Provider.PsiFile, expression);
+                            PsiUtil.OptimizeUsings(expression, Provider.PsiFile);
                     }
                 }
             }

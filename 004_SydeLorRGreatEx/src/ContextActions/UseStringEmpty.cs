@@ -71,14 +71,14 @@ namespace SydeLor.RGreatEx.ContextActions
                     // Usings are optimized after the replacement, since the full
                     // System.String.Empty form can leave a using removable.
                     if (newExpression != null)
-                        PsiUtil.OptimizeUsings(Provider.PsiFile, newExpression);
+                        PsiUtil.OptimizeUsings(newExpression, Provider.PsiFile);
                 }
             }
         }
 
         private static string GetExperssion()
         {
-            if (LocalizationOptions.Instance.UseKeywordsWherePossible)
+            if (Options.Languages.CommonOptions.Instance.UseKeywordsWherePossible)
                 return UsedKeyWord;
             return UsedClassName;
         }

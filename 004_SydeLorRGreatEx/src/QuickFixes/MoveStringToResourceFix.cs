@@ -5,7 +5,7 @@ using JetBrains.ProjectModel;
 using JetBrains.ReSharper.Refactorings.Workflow;
 using JetBrains.TextControl;
 using JetBrains.Util;
-using SydeLor.RGreatEx.Refactoring.Resources;
+using SydeLor.RGreatEx.Refactoring.MoveStringToResource;
 using SydeLor.RGreatEx.Resources;
 using SydeLor.RGreatEx.Services;
 using SydeLor.RGreatEx.Stages.Highlightings;

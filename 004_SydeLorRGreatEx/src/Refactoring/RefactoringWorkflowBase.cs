@@ -185,6 +185,14 @@ namespace SydeLor.RGreatEx.Refactoring
       }
     }
 
+    public virtual IRefactoringPage FirstPendingRefactoringPage
+    {
+      get
+      {
+        return null;
+      }
+    }
+
     public virtual ICustomPage FirstPendingCustomPage 
     {
       get 

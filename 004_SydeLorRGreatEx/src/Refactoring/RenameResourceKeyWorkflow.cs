@@ -21,6 +21,7 @@ using SydeLor.RGreatEx.UI.Refactoring.RenameResource;
 using SydeLor.RGreatEx.Utils;
 using L = SydeLor.RGreatEx.Common.SR;
 using SydeLor.RGreatEx.Resources;
+using SydeLor.RGreatEx.i18n;
 
 namespace SydeLor.RGreatEx.Refactoring
 {

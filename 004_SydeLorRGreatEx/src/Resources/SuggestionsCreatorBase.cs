@@ -179,7 +179,7 @@ namespace SydeLor.RGreatEx.Resources
       {
         // Each outer declaration is prepended, so for method Load in class Form the results are
         // Load and FormLoad.
-        suggestionPart = JetBrains.Util.StringUtil.Capitalize(declaration.DeclaredName) + suggestionPart;
+        suggestionPart = StringUtil.Capitalize(declaration.DeclaredName) + suggestionPart;
         result.Add(suggestionPart);
         declaration = declaration.GetContainingElement<IDeclaration>(false);
       }

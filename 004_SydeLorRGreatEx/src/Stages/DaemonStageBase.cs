@@ -2,6 +2,7 @@ using JetBrains.ProjectModel;
 using JetBrains.ReSharper.Daemon;
 using JetBrains.ReSharper.Daemon.SolutionAnalysis;
 using JetBrains.ReSharper.Psi;
+using JetBrains.Util;
 
 using SydeLor.Annotations;
 

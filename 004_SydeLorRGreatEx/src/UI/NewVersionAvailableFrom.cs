@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Windows.Forms;
 using SydeLor.RGreatEx.Common;
+using SydeLor.Licensing;
 
 namespace SydeLor.RGreatEx.UI
 {

@@ -8,6 +8,8 @@ using JetBrains.Util;
 using SydeLor.RGreatEx.Common;
 using SydeLor.RGreatEx.Components;
 using SydeLor.RGreatEx.Resources;
+using SydeLor.RGreatEx.i18n;
+using SR = SydeLor.RGreatEx.Resources.SR;
 using SydeLor.RGreatEx.UI.Refactoring.MoveStringToResource;
 using SydeLor.RGreatEx.Utils;
 

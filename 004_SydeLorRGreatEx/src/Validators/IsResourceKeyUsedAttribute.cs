@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using JetBrains.CommonControls.Validation;
 using JetBrains.Shell;
 using SydeLor.RGreatEx.Resources;
+using SydeLor.RGreatEx.i18n;
 using SydeLor.RGreatEx.UI.Refactoring.MoveStringToResource;
 using SydeLor.RGreatEx.Utils;
 

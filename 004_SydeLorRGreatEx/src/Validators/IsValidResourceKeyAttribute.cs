@@ -5,6 +5,7 @@ using JetBrains.Util;
 using SydeLor.RGreatEx.Common;
 using SydeLor.RGreatEx.Components;
 using SydeLor.RGreatEx.Resources;
+using SydeLor.RGreatEx.i18n;
 using SydeLor.RGreatEx.UI.Refactoring.MoveStringToResource;
 
 namespace SydeLor.RGreatEx.Validators

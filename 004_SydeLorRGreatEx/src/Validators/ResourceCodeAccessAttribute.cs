@@ -6,6 +6,7 @@ using JetBrains.Util;
 using SydeLor.RGreatEx.Components;
 using SydeLor.RGreatEx.Common;
 using SydeLor.RGreatEx.Resources;
+using SydeLor.RGreatEx.i18n;
 using SydeLor.RGreatEx.UI.Refactoring.MoveStringToResource;
 
 namespace SydeLor.RGreatEx.Validators

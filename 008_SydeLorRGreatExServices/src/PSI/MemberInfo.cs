@@ -114,6 +114,25 @@ namespace SydeLor.RGreatEx.Services.PSI
                                   arguments??EmptyArray<string>.Instance);
         }
 
+        /// <summary>
+        /// The same member as the Utils services describe it, the form LocalizableManager keeps.
+        /// </summary>
+        public static implicit operator SydeLor.RGreatEx.Utils.Services.MemberInfo(MemberInfo info)
+        {
+            if (info == null)
+                return null;
+            var arguments = info.Arguments.ToArray();
+            switch (info.MemberKind)
+            {
+                case MemberKind.Constructor:
+                    return SydeLor.RGreatEx.Utils.Services.MemberInfo.CreateConstructor(info.TypeFullName, arguments);
+                case MemberKind.Method:
+                    return SydeLor.RGreatEx.Utils.Services.MemberInfo.CreateMethod(info.TypeFullName, info.ElementName, arguments);
+                default:
+                    return SydeLor.RGreatEx.Utils.Services.MemberInfo.CreateProperty(info.TypeFullName, info.ElementName, arguments);
+            }
+        }
+
         public void AddArguments([NotNull] IEnumerable<string> arguments)
         {
             if (arguments == null)

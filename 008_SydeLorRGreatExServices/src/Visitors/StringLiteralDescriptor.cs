@@ -25,6 +25,11 @@ namespace SydeLor.RGreatEx.Services.Visitors
             Expression = expression;
         }
 
+        /// <summary>
+        /// Whether the literal is to be changed too (the search page's check box); found literals start included.
+        /// </summary>
+        public bool Included { get; set; } = true;
+
         [NotNull]
         public IExpression Expression
         {

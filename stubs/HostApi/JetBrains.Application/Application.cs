@@ -176,7 +176,7 @@ namespace JetBrains.Application.Progress
   {
     void Start(int units);
     void Stop();
-    void Advance(double units);
+    void Advance(double units = 1);
     string CurrentItemText { get; set; }
     string TaskName { get; set; }
     bool IsCanceled { get; }
@@ -189,7 +189,7 @@ namespace JetBrains.Application.Progress
     public double Done;
     public virtual void Start(int units) { Total = units; Done = 0; }
     public virtual void Stop() { }
-    public virtual void Advance(double units) { Done += units; }
+    public virtual void Advance(double units = 1) { Done += units; }
     public string CurrentItemText { get; set; }
     public string TaskName { get; set; }
     public bool IsCanceled { get; set; }

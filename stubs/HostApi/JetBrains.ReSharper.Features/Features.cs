@@ -48,6 +48,8 @@ namespace JetBrains.ReSharper.Features.Common.Occurences
   public class TextualOccurence : IOccurence
   {
     public TextualOccurence(ISolution solution, DocumentRange range) { Solution = solution; Range = range; }
+    public TextualOccurence(IProjectFile file, JetBrains.Util.TextRange range)
+      : this(file.GetSolution(), new DocumentRange(JetBrains.ProjectModel.DocumentManager.GetInstance(file.GetSolution()).GetDocument(file), range)) { }
     public ISolution Solution { get; private set; }
     public DocumentRange Range { get; private set; }
     public virtual bool IsValid { get { return Range.IsValid(); } }

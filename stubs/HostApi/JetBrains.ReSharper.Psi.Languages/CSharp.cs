@@ -116,6 +116,11 @@ namespace JetBrains.ReSharper.Psi.CSharp.Tree
   public interface IElementAccessExpression : ICSharpExpression, IArgumentsOwner
   {
     IReference Reference { get; }
+    ICSharpExpression Operand { get; }
+  }
+
+  public interface ICSharpStatement : IElement
+  {
   }
 
   public interface IConstructorInitializer : IArgumentsOwner

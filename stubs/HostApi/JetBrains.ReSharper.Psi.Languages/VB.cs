@@ -16,6 +16,7 @@ namespace JetBrains.ReSharper.Psi.VB
   {
     public static Func<IPsiModule, VBElementFactory> Factory;
     public static VBElementFactory GetInstance(IPsiModule module) { return Factory(module); }
+    public static VBElementFactory GetInstance(JetBrains.ProjectModel.ISolution solution) { return Factory(null); }
     public abstract IVBExpression CreateExpression(string format, params object[] args);
   }
 }

@@ -186,6 +186,15 @@ namespace JetBrains.ReSharper.Psi
     bool IsImplicitlyConvertibleTo(IType type, PsiLanguageType language);
   }
 
+  /// <summary>What the stand-in's types tell of their shape (its own index-check actions use it).</summary>
+  public interface ITypeShape
+  {
+    bool IsArray { get; }
+    bool IsString { get; }
+    /// <summary>True for a type with an int indexer and a Count (a list or collection).</summary>
+    bool IsIndexedCollection { get; }
+  }
+
   public static class TypeFactory
   {
     public static Func<ITypeElement, IType> Factory;
@@ -337,8 +346,8 @@ namespace JetBrains.ReSharper.Psi.Tree
     bool IsValid();
     ITreeNode ToTreeNode();
     string GetText();
-    T GetContainingElement<T>(bool returnThis) where T : class, IElement;
-    T GetContainingElement<T>() where T : class, IElement;
+    T GetContainingElement<T>(bool returnThis) where T : IElement;
+    T GetContainingElement<T>() where T : IElement;
     IFile GetContainingFile();
     PsiManager GetManager();
     IPsiModule GetPsiModule();
@@ -480,6 +489,20 @@ namespace JetBrains.ReSharper.Psi.Resolve
   }
 }
 
+namespace JetBrains.ReSharper
+{
+  /// <summary>The same constants as JetBrains.IDE.DataConstants, for files that import only JetBrains.ReSharper.</summary>
+  public static class DataConstants
+  {
+    public static readonly JetBrains.IDE.DataConstant<ISolution> SOLUTION = JetBrains.IDE.DataConstants.SOLUTION;
+    public static readonly JetBrains.IDE.DataConstant<IDocument> DOCUMENT = JetBrains.IDE.DataConstants.DOCUMENT;
+    public static readonly JetBrains.IDE.DataConstant<ITextControl> TEXT_CONTROL = JetBrains.IDE.DataConstants.TEXT_CONTROL;
+    public static readonly JetBrains.IDE.DataConstant<JetBrains.ReSharper.Psi.PsiLanguageType> PSI_LANGUAGE_TYPE = JetBrains.IDE.DataConstants.PSI_LANGUAGE_TYPE;
+    public static readonly JetBrains.IDE.DataConstant<JetBrains.ReSharper.Psi.IDeclaredElement> DECLARED_ELEMENT = JetBrains.IDE.DataConstants.DECLARED_ELEMENT;
+    public static readonly JetBrains.IDE.DataConstant<IReference> REFERENCE = JetBrains.IDE.DataConstants.REFERENCE;
+  }
+}
+
 namespace JetBrains.ReSharper.Psi.Services
 {
   public static class DataConstants
@@ -499,7 +522,7 @@ namespace JetBrains.ReSharper.Psi.Services
     public static CommitCookie Commit(ISolution solution) { return new CommitCookie(solution); }
     public PsiManager PsiManager { get; private set; }
     public bool Cancelled { get { return false; } }
-    public void WaitForCaches(string caption, string cancelText) { }
+    public CommitCookie WaitForCaches(string caption, string cancelText) { return this; }
     public void Dispose() { PsiManager.CommitAllDocuments(); }
   }
 

@@ -42,14 +42,14 @@ namespace JetBrains.ReSharper.Psi.ExtensionsAPI.Tree
     public ITreeNode ToTreeNode() { return this; }
     public virtual string GetText() { FileElement file = File; return file == null ? string.Empty : file.Text.Substring(Offset, Length); }
 
-    public T GetContainingElement<T>(bool returnThis) where T : class, IElement
+    public T GetContainingElement<T>(bool returnThis) where T : IElement
     {
       for (TreeElement node = returnThis ? this : parent; node != null; node = node.parent)
         if (node is T) return (T) (object) node;
-      return null;
+      return default(T);
     }
 
-    public T GetContainingElement<T>() where T : class, IElement { return GetContainingElement<T>(false); }
+    public T GetContainingElement<T>() where T : IElement { return GetContainingElement<T>(false); }
     public IFile GetContainingFile() { return File; }
     public PsiManager GetManager() { IProjectFile file = GetProjectFile(); return file == null ? null : PsiManager.GetInstance(file.GetSolution()); }
     public IPsiModule GetPsiModule() { IProject project = GetProject(); return project as IPsiModule; }

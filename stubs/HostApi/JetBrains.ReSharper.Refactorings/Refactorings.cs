@@ -73,7 +73,8 @@ namespace JetBrains.ReSharper.Refactorings.Workflow
   {
     public abstract string Title { get; }
     public abstract IConflictSearcher ConflictSearcher { get; }
-    public abstract IRefactoringPage FirstPendingRefactoringPage { get; }
+    public virtual IRefactoringPage FirstPendingRefactoringPage { get { return null; } }
+    public virtual ICustomPage FirstPendingCustomPage { get { return null; } }
     public abstract bool MightModifyManyDocuments { get; }
     public abstract PsiLanguageType InvocationLanguage { get; }
     public abstract bool IsAvailable(IDataContext context);
@@ -85,7 +86,6 @@ namespace JetBrains.ReSharper.Refactorings.Workflow
     public abstract bool RecoverAfterExternalChanges(IProgressIndicator progressIndicator);
     public abstract bool CheckInternalState(IProgressIndicator progressIndicator);
 
-    ICustomPage IRefactoringWorkflow.FirstPendingCustomPage { get { return null; } }
     bool IRefactoringWorkflow.Initialize(IDataContext context, IInitializationContext initializationContext) { return Initialize(context); }
     bool IRefactoringWorkflow.PreExecute(TaskExecutorCreator creator) { return PreExecute(() => creator()); }
     void IRefactoringWorkflow.RollbackPreExecute(TaskExecutorCreator creator) { RollbackPreExecute(() => creator()); }

@@ -6,7 +6,7 @@ using JetBrains.ReSharper.Psi.CSharp.Tree;
 using JetBrains.ReSharper.Psi.CSharp.Util;
 using JetBrains.ReSharper.Psi.Tree;
 using SydeLor.RGreatEx.Common.Util.CSharp;
-using SydeLor.RGreatEx.Resources.Microsoft;
+using SydeLor.RGreatEx.i18n.XmlResource;
 using SydeLor.RGreatEx.Utils.Services;
 
 namespace SydeLor.RGreatEx.CSharp.Components
@@ -32,7 +32,7 @@ namespace SydeLor.RGreatEx.CSharp.Components
 
     public override object GetResourcePropertyAccessExpression(ISolution solution, IProjectFile resourceFile, string key)
     {
-      var result = ResxFileUtil.GetResourcePropertyAccessExpression(solution, resourceFile, key);
+      var result = ResxFileUtil.GetResourceProperty(resourceFile, key);
       return result;
     }
 
@@ -86,15 +86,15 @@ namespace SydeLor.RGreatEx.CSharp.Components
       string result;
       switch (member.MemberKind)
       {
-        case MemberKind.STATIC_METHOD:
+        case MemberKind.Constructor:
           // A static method is shown by its type's short name: for type Foo and parameter key,
           // "Foo(key)".
           result = string.Format("{0}({1})", member.CLRTypeName.ShortName, parmeterName);
           break;
-        case MemberKind.INSTANCE_METHOD:
+        case MemberKind.Method:
           result = string.Format("{0}({1})", member.ElementName, parmeterName);
           break;
-        case MemberKind.INDEXED_PROPERTY:
+        case MemberKind.Property:
           // "Item" is the default indexer name, which C# writes without a member name: "Foo[key]".
           // Other indexers give "Foo.Name[key]".
           if (String.Equals(member.ElementName, "Item"))

@@ -174,10 +174,10 @@ namespace SydeLor.RGreatEx.CSharp.Components
             // Verbatim is tested first because a regular string is defined partly as "not starting
             // with @".
             if (IsVerbatimString(stringLiteral))
-                return StringKind.VERBATIM;
+                return StringKind.Verbatim;
             if (IsRegularString(stringLiteral))
-                return StringKind.REGULAR;
-            return StringKind.INVALID;
+                return StringKind.Regular;
+            return StringKind.Unknown;
         }
 
         public override bool IsRegularString(IExpression stringLiteral)

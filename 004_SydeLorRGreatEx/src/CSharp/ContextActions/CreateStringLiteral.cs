@@ -37,7 +37,7 @@ namespace SydeLor.RGreatEx.CSharp.ContextActions
     /// </summary>
     private static bool IsValidRange(TextRange range)
     {
-      return range.IsValid && !range.IsEmpty;
+      return range.IsValid() && !range.IsEmpty;
     }
 
     protected override void ExecuteInternal()

@@ -16,6 +16,8 @@ using SydeLor.RGreatEx.Common;
 using SydeLor.RGreatEx.Components;
 using SydeLor.RGreatEx.ContextActions;
 using SydeLor.RGreatEx.Resources;
+using SydeLor.RGreatEx.i18n;
+using SR = SydeLor.RGreatEx.Common.SR;
 using SydeLor.RGreatEx.Utils.Services;
 
 namespace SydeLor.RGreatEx.CSharp.ContextActions
@@ -87,10 +89,9 @@ namespace SydeLor.RGreatEx.CSharp.ContextActions
               {
                 foreach (var key in codeProvider.ResourceProvider.FindStringKeys(resourceFile, value))
                 {
-                  var typedAccess = codeProvider.GetTypedAccessForResource(resourceFile, stringLiteral, key, value);
-                  if (typedAccess != null)
+                  foreach (var accessor in codeProvider.GetResourceAccessors(resourceFile, key))
                     bulbItems_.Add(
-                      new ReplaceByExpressionInsteadOfString(this, typedAccess, codeProvider));
+                      new ReplaceByExpressionInsteadOfString(this, accessor.Accessor, codeProvider));
                 }
               }
             }
@@ -110,12 +111,12 @@ namespace SydeLor.RGreatEx.CSharp.ContextActions
 
   internal class ReplaceByExpressionInsteadOfString : IBulbItem
   {
-    private readonly ContextActionBase contextAction_;
+    private readonly JetBrains.ReSharper.Intentions.Legacy.ContextActionBase contextAction_;
     private readonly object typedAccess_;
     private readonly ResourceCodeProvider resourceCodeProvider_;
     private readonly string text_;
 
-    public ReplaceByExpressionInsteadOfString(ContextActionBase contextAction, object typedAccess, 
+    public ReplaceByExpressionInsteadOfString(JetBrains.ReSharper.Intentions.Legacy.ContextActionBase contextAction, object typedAccess, 
       ResourceCodeProvider resourceCodeProvider)
     {
       Assertion.IsNotNull(contextAction, "contextAction");

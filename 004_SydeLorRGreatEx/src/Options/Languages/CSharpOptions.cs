@@ -4,7 +4,7 @@ namespace SydeLor.RGreatEx.Options.Languages
     using JetBrains.Shell;
 
     using SydeLor.RGreatEx.Resources;
-    using SydeLor.RGreatEx.Utils.Services;
+    using SydeLor.RGreatEx.Services.PSI;
 
     /// <summary>
     /// Options for C# language
@@ -83,7 +83,7 @@ namespace SydeLor.RGreatEx.Options.Languages
             {
                 // The value is stored as an int. An unknown stored number comes back as an
                 // undefined StringKind value rather than the default.
-                return GetInteger<StringKind>("SuppressUseResourceWarningFor", StringKind.Normal);
+                return GetInteger<StringKind>("SuppressUseResourceWarningFor", StringKind.Regular);
             }
 
             set
@@ -119,7 +119,7 @@ namespace SydeLor.RGreatEx.Options.Languages
         {
             get
             {
-                return GetInteger<StringKind>("SuppressMoveStringWarningFor", StringKind.Normal);
+                return GetInteger<StringKind>("SuppressMoveStringWarningFor", StringKind.Regular);
             }
 
             set

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using SydeLor.RGreatEx.Common;
 using SydeLor.RGreatEx.Components;
 using SydeLor.RGreatEx.Resources;
+using SydeLor.RGreatEx.i18n;
 using SydeLor.RGreatEx.UI.Refactoring.MoveStringToResource.FromScope;
 
 using SydeLor.RGreatEx.Utils.Services;

@@ -24,7 +24,7 @@ using DataConstants = JetBrains.IDE.DataConstants;
 using PsiUtil = SydeLor.RGreatEx.Utils.PsiUtil;
 using Strings = SydeLor.RGreatEx.Resources.SR;
 
-namespace SydeLor.RGreatEx.Refactoring.Resources {
+namespace SydeLor.RGreatEx.Refactoring.MoveStringToResource {
     /// <summary>
     /// Moves one string expression into a resource file, optionally rewrites the selected identical
     /// strings, then optimizes imports in every file it touched. PreExecute writes the resource
@@ -100,7 +100,7 @@ namespace SydeLor.RGreatEx.Refactoring.Resources {
             get { return null; }
         }
 
-        public override IRefactoringPage FirstPendingRefactoringPage {
+        public override ICustomPage FirstPendingCustomPage {
             get { return initialPage_; }
         }
 

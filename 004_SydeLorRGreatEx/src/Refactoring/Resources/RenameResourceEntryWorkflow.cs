@@ -108,7 +108,7 @@ public class RenameResourceEntryWorkflow : RefactoringWorkflowBase
 		return false;
 	}
 
-	protected override bool InitializeInternal(IDataContext context)
+	protected override bool InitializeInternal(IDataContext context, IInitializationContext initializationContext)
 	{
 		ResourceManager manager = ResourceManager.GetInstance(DefaultCultureResource.ProjectFile.GetProject());
 		ResourceProvider provider = manager.GetResourceProvider(DefaultCultureResource);
@@ -136,7 +136,7 @@ public class RenameResourceEntryWorkflow : RefactoringWorkflowBase
 		return true;
 	}
 
-	protected override bool PreExecuteInternal(Func<ITaskExecutor> creator)
+	protected override bool PreExecuteInternal(TaskExecutorCreator creator)
 	{
 		// The name is read from the page before the task runs, so the background work does not
 		// touch UI state.
@@ -219,7 +219,7 @@ public class RenameResourceEntryWorkflow : RefactoringWorkflowBase
 		}
 	}
 
-	protected override void PostExecuteInternal(Func<ITaskExecutor> creator)
+	protected override void PostExecuteInternal(TaskExecutorCreator creator)
 	{
 		PostExecute(NullProgressIndicator.Instance);
 	}

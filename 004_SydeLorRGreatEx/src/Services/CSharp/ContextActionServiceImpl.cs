@@ -28,7 +28,7 @@ namespace SydeLor.RGreatEx.Services.CSharp
 			if ( current != null )
 			{
 				for ( var p = current as IParenthesizedExpression ; p != null ; p = current as IParenthesizedExpression )
-					current = p.Expression;
+					current = p.Expression as ICSharpExpression;
 			}
 			return current;
 		}

@@ -101,10 +101,10 @@ namespace SydeLor.RGreatEx.Services.CSharp
           // otherwise.
           result = string.Format("{0}({1})", member.CLRTypeName.ShortName, parmeterName);
           break;
-        case MemberKind.StaticFieldOrProperty:
+        case MemberKind.Method:
           result = string.Format("{0}({1})", member.ElementName, parmeterName);
           break;
-        case MemberKind.Indexer:
+        case MemberKind.Property:
           result = "Item".Equals(member.ElementName) ? string.Format("{0}[{1}]", member.CLRTypeName.ShortName, parmeterName) : string.Format("{0}.{1}[{2}]", member.CLRTypeName.ShortName, member.ElementName, parmeterName);
           break;
         default:
@@ -138,7 +138,7 @@ namespace SydeLor.RGreatEx.Services.CSharp
     /// When the argument has no non-localizable element and create is set, member info is built
     /// from the expression itself.
     /// </summary>
-    protected override Pair<string, MemberInfo> GetNonLocalizableMemberInfo([CanBeNull] IExpression expression, bool create, [NotNull] System.Collections.Generic.HashSet<IParametersOwner> visited)
+    protected override Pair<string, MemberInfo> GetNonLocalizableMemberInfo([CanBeNull] IExpression expression, bool create, [NotNull] HashSet<IParametersOwner> visited)
     {
       if (visited == null)
         throw new ArgumentNullException("visited");
@@ -213,12 +213,12 @@ namespace SydeLor.RGreatEx.Services.CSharp
     public override StringKind GetStringKind([CanBeNull] IExpression stringLiteral)
     {
       if (IsVerbatimString(stringLiteral))
-        return StringKind.VerbatimString;
+        return StringKind.Verbatim;
 
       if (IsRegularString(stringLiteral))
-        return StringKind.RegularString;
+        return StringKind.Regular;
 
-      return StringKind.None;
+      return StringKind.Unknown;
     }
 
     public override bool IsRegularString([CanBeNull] IExpression stringLiteral)

@@ -120,10 +120,10 @@ namespace SydeLor.RGreatEx.Services.VB
                 case MemberKind.Constructor:
                     result = string.Format("{0}({1})", member.CLRTypeName.ShortName, parmeterName);
                     break;
-                case MemberKind.PropertyIndexer:
+                case MemberKind.Method:
                     result = string.Format("{0}({1})", member.ElementName, parmeterName);
                     break;
-                case MemberKind.MethodIndexer:
+                case MemberKind.Property:
                     // A default "Item" indexer is invoked on the instance itself, so only the type
                     // name is printed, as in "Foo(key)" rather than "Foo.Item(key)".
                     if (string.Equals(member.ElementName, "Item", StringComparison.InvariantCultureIgnoreCase))

@@ -32,7 +32,7 @@ namespace SydeLor.RGreatEx.Stages.Localization
     /// </summary>
     private readonly bool suppressMoveStringWarning = Options.Languages.CSharpOptions.Instance.SuppressMoveStringWarning;
     private readonly StringKind suppressMoveStringWarningFor = Options.Languages.CSharpOptions.Instance.SuppressMoveStringWarningFor;
-    private readonly bool suppressMoveWhenReplaceWarningIsAvailable = Options.LocalizationOptions.Instance.SuppressMoveWhenReplaceWarningIsAvailable;
+    private readonly bool suppressMoveWhenReplaceWarningIsAvailable = Options.Languages.CommonOptions.Instance.SuppressMoveWhenReplaceWarningIsAvailable;
     private readonly bool suppressUseResourceWarning = Options.Languages.CSharpOptions.Instance.SuppressUseResourceWarning;
     private readonly StringKind suppressUseResourceWarningFor = Options.Languages.CSharpOptions.Instance.SuppressUseResourceWarningFor;
 
@@ -79,18 +79,18 @@ namespace SydeLor.RGreatEx.Stages.Localization
 
     private static string[] GetFileMasks()
     {
-      if (LocalizationOptions.Instance.UseFileMasks)
+      if (Options.Languages.CommonOptions.Instance.UseFileMasks)
       {
-        return LocalizationOptions.Instance.FileMasks;
+        return Options.Languages.CommonOptions.Instance.FileMasks;
       }
       return EmptyArray<string>.Instance;
     }
 
     private static string[] GetRegionNames()
     {
-      if (LocalizationOptions.Instance.UseRegions)
+      if (Options.Languages.CommonOptions.Instance.UseRegions)
       {
-        return LocalizationOptions.Instance.RegionNames;
+        return Options.Languages.CommonOptions.Instance.RegionNames;
       }
       return EmptyArray<string>.Instance;
     }

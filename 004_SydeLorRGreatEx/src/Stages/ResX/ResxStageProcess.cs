@@ -12,6 +12,8 @@ using SydeLor.RGreatEx.Utils;
 using SydeLor.RGreatEx.i18n;
 using SydeLor.RGreatEx.Utils.Xml;
 using SydeLor.RGreatEx.Resources;
+using XmlResource = SydeLor.RGreatEx.i18n.XmlResource;
+using XmlPsiUtil = SydeLor.RGreatEx.Utils.Xml.XmlPsiUtil;
 
 namespace SydeLor.RGreatEx.Stages.ResX
 {
@@ -173,7 +175,7 @@ namespace SydeLor.RGreatEx.Stages.ResX
 									if ( canApplyResourceSameWithDefault && string.Equals ( value, defaultValue, StringComparison.InvariantCulture ) )
 									{
 										foreach ( var element in entry.Value )
-											AddHighlighting ( new ResourceSameWithDefault ( element.GetContainingElement<IXmlTag> ( true ), XmlResource.ResxFileUtil.GetResourceEntry ( element.GetContainingElement<IXmlTag> ( true ) ), resourceFile, defaultResourceFile ) );
+											AddHighlighting ( new ResourceSameWithDefault ( element.GetContainingElement<IXmlTag> ( true ), XmlResource.ResxFileUtil.GetResourceEntry ( element.GetContainingElement<IXmlTag> ( true ) ), defaultResourceFile, resourceFile ) );
 									}
 									else
 									{

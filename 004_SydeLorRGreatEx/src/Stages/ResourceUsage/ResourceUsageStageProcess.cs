@@ -107,7 +107,7 @@ namespace SydeLor.RGreatEx.Stages.ResourceUsage
                             {
                               // The safer-accessor check only runs when that highlighting is
                               // enabled for this daemon process.
-                              if (CanApplyHighlighting("UseMoreSafetyResourceAccessor", DaemonProcess))
+                              if (DaemonStageBase.CanApplyHighlighting("UseMoreSafetyResourceAccessor", DaemonProcess))
                               {
                                 foreach (ResourceCodeProvider provider in resourceProvider.CodeProviders)
                                 {

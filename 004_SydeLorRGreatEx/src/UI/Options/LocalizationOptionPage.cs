@@ -49,7 +49,7 @@ namespace SydeLor.RGreatEx.UI.Options
       // Shows the release dialog only when a newer version exists, and otherwise a short notice.
       if (VersionChecker.Instance.IsNewVersionAvailable())
         WindowUtil.ShowDialog(
-          new NewVersionAvailableFrom(VersionChecker.GetCurrentVersion(), VersionChecker.Instance.GetLastVersion()));
+          new NewVersionAvailableFrom(VersionChecker.Instance.GetCurrentVersion(), VersionChecker.Instance.GetLastVersion()));
       else
         WindowUtil.ShowMessageBox(SR.VersionIsUpToDate, this.ProductName);
     }

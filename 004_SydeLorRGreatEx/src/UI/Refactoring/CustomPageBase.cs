@@ -118,7 +118,7 @@ namespace SydeLor.RGreatEx.UI.Refactoring
     {
       try
       {
-        if (Options.LocalizationOptions.Instance.SaveWindowsSize)
+        if (RGreatEx.Options.LocalizationOptions.Instance.SaveWindowsSize)
           GlobalSettingsTable.Instance.SetString(SizeSettingName, SizeConverter.ConvertToInvariantString(Size));
       }
       catch (Exception e)
@@ -135,7 +135,7 @@ namespace SydeLor.RGreatEx.UI.Refactoring
     {
       try
       {
-        if (Options.LocalizationOptions.Instance.SaveWindowsSize)
+        if (RGreatEx.Options.LocalizationOptions.Instance.SaveWindowsSize)
         {
           var value = GlobalSettingsTable.Instance.GetString(SizeSettingName, SizeConverter.ConvertToInvariantString(Size));
 

@@ -10,7 +10,7 @@ namespace SydeLor.RGreatEx.UI.Refactoring
     using SydeLor.RGreatEx.Options.Languages;
     using SydeLor.RGreatEx.Refactoring;
     using SydeLor.RGreatEx.Utils.Services;
-    using SydeLor.RGreatEx.Utils.Visitors;
+    using SydeLor.RGreatEx.Services.Visitors;
     
     /// <summary>
     /// Searches the containing project for string literals equal to a given literal.

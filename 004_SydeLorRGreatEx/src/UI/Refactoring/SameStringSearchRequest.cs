@@ -30,10 +30,10 @@ namespace SydeLor.RGreatEx.UI.Refactoring {
     /// </summary>
     protected override IEnumerable<StringLiteralDescriptor> FindAll(IProjectFile file, IProgressIndicator progressIndicator) {
       if (UseSearchSettings)
-        return FilteredStringLiteralSearcher.FindAll(LocalizationOptions.Instance.UseFileMasks,
-                                                     LocalizationOptions.Instance.UseRegions,
-                                                     LocalizationOptions.Instance.FileMasks,
-                                                     LocalizationOptions.Instance.RegionNames,
+        return FilteredStringLiteralSearcher.FindAll(RGreatEx.Options.Languages.CommonOptions.Instance.UseFileMasks,
+                                                     RGreatEx.Options.Languages.CommonOptions.Instance.UseRegions,
+                                                     RGreatEx.Options.Languages.CommonOptions.Instance.FileMasks,
+                                                     RGreatEx.Options.Languages.CommonOptions.Instance.RegionNames,
                                                      PsiService.GetInstance(stringLiteral).GetValueSafety(stringLiteral),
                                                      stringLiteral,
                                                      file, progressIndicator);

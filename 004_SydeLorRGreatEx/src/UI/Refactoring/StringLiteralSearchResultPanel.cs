@@ -6,7 +6,7 @@ using JetBrains.ReSharper.TreeModelBrowser;
 using JetBrains.Shell;
 using JetBrains.UI.TreeView;
 using JetBrains.Util.DataStructures.TreeModel;
-using SydeLor.RGreatEx.Utils.Visitors;
+using SydeLor.RGreatEx.Services.Visitors;
 
 namespace SydeLor.RGreatEx.UI.Refactoring
 {

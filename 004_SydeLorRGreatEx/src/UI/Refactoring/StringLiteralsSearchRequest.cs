@@ -12,7 +12,7 @@ namespace SydeLor.RGreatEx.UI.Refactoring {
   using SydeLor.RGreatEx.Common;
   using SydeLor.RGreatEx.Options.Languages;
   using SydeLor.RGreatEx.Utils;
-  using SydeLor.RGreatEx.Utils.Visitors;
+  using SydeLor.RGreatEx.Services.Visitors;
   using JetBrains.ReSharper.Psi;
 
   public class StringLiteralsSearchRequest : SearchRequest {

@@ -80,10 +80,10 @@ namespace SydeLor.RGreatEx.UI.Refactoring {
 
     protected virtual IEnumerable<StringLiteralDescriptor> FindAll(IProjectFile file, IProgressIndicator progressIndicator) {
       if (UseSearchSettings)
-        return FilteredStringLiteralSearcher.FindAll(LocalizationOptions.Instance.UseFileMasks,
-                                                     LocalizationOptions.Instance.UseRegions,
-                                                     LocalizationOptions.Instance.FileMasks,
-                                                     LocalizationOptions.Instance.RegionNames,
+        return FilteredStringLiteralSearcher.FindAll(RGreatEx.Options.Languages.CommonOptions.Instance.UseFileMasks,
+                                                     RGreatEx.Options.Languages.CommonOptions.Instance.UseRegions,
+                                                     RGreatEx.Options.Languages.CommonOptions.Instance.FileMasks,
+                                                     RGreatEx.Options.Languages.CommonOptions.Instance.RegionNames,
                                                      file, progressIndicator);
       return StringLiteralSearcher.FindAll(file, progressIndicator);
     }

@@ -6,7 +6,7 @@ using JetBrains.ReSharper.Psi.Tree;
 using JetBrains.ReSharper.Psi.VB;
 using JetBrains.ReSharper.Psi.VB.Tree;
 
-using SydeLor.RGreatEx.Resources.Microsoft;
+using SydeLor.RGreatEx.i18n.XmlResource;
 using SydeLor.RGreatEx.Common.Util.CSharp;
 using SydeLor.RGreatEx.Utils.Services;
 
@@ -34,7 +34,7 @@ namespace SydeLor.RGreatEx.VB.Components
 
     public override object GetResourcePropertyAccessExpression(ISolution solution, IProjectFile resourceFile, string key)
     {
-      return ResxFileUtil.GetResourcePropertyAccessExpression(solution, resourceFile, key);
+      return ResxFileUtil.GetResourceProperty(resourceFile, key);
     }
 
     public override bool IsStaticProperty(IDeclaredElement typeMemberDeclaration)
@@ -58,7 +58,7 @@ namespace SydeLor.RGreatEx.VB.Components
       if (propertyDeclaration.Parameters.Count != 0) 
         return false;
 
-      IAccessor setter = propertyDeclaration.Setter(false);
+      IAccessor setter = propertyDeclaration.Setter;
       if (setter != null)
       {
         // A setter always has its value parameter first, so index 0 exists whenever a setter does.
@@ -106,10 +106,10 @@ namespace SydeLor.RGreatEx.VB.Components
           case Utils.Services.MemberKind.Constructor:
             printedMember = string.Format("{0}({1})", member.CLRTypeName.ShortName, parmeterName);
             break;
-          case Utils.Services.MemberKind.Member:
+          case Utils.Services.MemberKind.Method:
             printedMember = string.Format("{0}({1})", member.ElementName, parmeterName);
             break;
-          case Utils.Services.MemberKind.TypeReference:
+          case Utils.Services.MemberKind.Property:
               // Compared without case because Visual Basic names are case-insensitive.
               if (string.Equals(member.ElementName, "Item", StringComparison.InvariantCultureIgnoreCase))
                   // VB не поддерживает индексаторы => ссылка на индексатор соответствует вызову конструктора.

@@ -32,7 +32,7 @@ namespace SydeLor.RGreatEx.VB.ContextActions
 		protected override bool IsAvailableInternal()
 		{
 			// Needs a non-empty, valid selection; what it contains is not examined.
-			return !Provider.SelectedRange.IsEmpty && Provider.SelectedRange.IsValid;
+			return !Provider.SelectedRange.IsEmpty && Provider.SelectedRange.IsValid();
 		}
 
 		protected override void ExecuteInternal()

@@ -10,6 +10,7 @@ namespace SydeLor.RGreatEx.VB.ContextActions
 	using SydeLor.RGreatEx.Common;
 	using SydeLor.RGreatEx.Components;
 	using SydeLor.RGreatEx.Resources;
+	using SR = SydeLor.RGreatEx.Common.SR;
 	using SydeLor.RGreatEx.Utils;
 	using SydeLor.RGreatEx.Utils.Services;
 

@@ -15,6 +15,7 @@ using JetBrains.Util;
 using SydeLor.RGreatEx.Common;
 using SydeLor.RGreatEx.ContextActions;
 using SydeLor.RGreatEx.Resources;
+using SydeLor.RGreatEx.i18n;
 using SydeLor.RGreatEx.Utils;
 using SydeLor.RGreatEx.Components;
 using SydeLor.RGreatEx.Utils.Services;
@@ -90,9 +91,8 @@ namespace SydeLor.RGreatEx.VB.ContextActions
 								// yields an accessor.
 								foreach (var key in provider.ResourceProvider.FindStringKeys(resourceFile, value))
 								{
-									object typedAccess = provider.GetTypedAccessForResource(resourceFile, stringLiteral, key, value);
-									if (typedAccess != null)
-										bulbItems_.Add(new ReplaceByExpressionInsteadOfString(this, typedAccess, provider));
+									foreach (var accessor in provider.GetResourceAccessors(resourceFile, key))
+										bulbItems_.Add(new ReplaceByExpressionInsteadOfString(this, accessor.Accessor, provider));
 								}
 							}
 						}
@@ -111,12 +111,12 @@ namespace SydeLor.RGreatEx.VB.ContextActions
 
 	internal class ReplaceByExpressionInsteadOfString : IBulbItem
 	{
-		private readonly ContextActionBase contextAction_;
+		private readonly JetBrains.ReSharper.Intentions.Legacy.ContextActionBase contextAction_;
 		private readonly object typedAccess_;
 		private readonly ResourceCodeProvider resourceCodeProvider_;
 		private readonly string text_;
 
-		public ReplaceByExpressionInsteadOfString(ContextActionBase contextAction, object typedAccess, ResourceCodeProvider resourceCodeProvider)
+		public ReplaceByExpressionInsteadOfString(JetBrains.ReSharper.Intentions.Legacy.ContextActionBase contextAction, object typedAccess, ResourceCodeProvider resourceCodeProvider)
 		{
 			if (contextAction == null)
 				throw new ArgumentNullException("contextAction");

@@ -5,7 +5,8 @@ using SydeLor.RGreatEx.Common;
 using SydeLor.RGreatEx.Options;
 using SydeLor.RGreatEx.Options.Languages;
 using SydeLor.RGreatEx.Resources;
-using SydeLor.RGreatEx.Utils.Services;
+using SR = SydeLor.RGreatEx.Resources.SR;
+using SydeLor.RGreatEx.Services.PSI;
 
 namespace SydeLor.RGreatEx.UI.Options.Languages
 {

@@ -8,6 +8,7 @@ namespace SydeLor.RGreatEx.UI.Options.Languages
     using SydeLor.RGreatEx.Options;
     using SydeLor.RGreatEx.Options.Languages;
     using SydeLor.RGreatEx.Resources;
+    using SR = SydeLor.RGreatEx.Resources.SR;
 
     /// <summary>
     /// Registered under the localization options node. Sequence 2.0 orders it among sibling pages,

@@ -1,6 +1,7 @@
 using JetBrains.ReSharper.Psi.Tree;
 using JetBrains.Util;
 using SydeLor.RGreatEx.Resources;
+using SydeLor.RGreatEx.i18n;
 
 namespace SydeLor.RGreatEx.UI.Refactoring.MoveStringToResource
 {

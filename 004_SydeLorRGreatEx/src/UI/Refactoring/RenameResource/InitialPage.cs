@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using SydeLor.RGreatEx.Common;
 using SydeLor.RGreatEx.Components;
 using SydeLor.RGreatEx.Resources;
+using SydeLor.RGreatEx.i18n;
 using SydeLor.RGreatEx.UI.Refactoring.MoveStringToResource;
 
 using JetBrains.ReSharper.Psi.Resolve;

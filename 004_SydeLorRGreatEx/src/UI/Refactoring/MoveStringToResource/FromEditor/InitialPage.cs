@@ -9,6 +9,9 @@ namespace SydeLor.RGreatEx.UI.Refactoring.MoveStringToResource.FromEditor
   using SydeLor.RGreatEx.Options.Languages;
   using SydeLor.RGreatEx.Refactoring.MoveStringToResource;
   using SydeLor.RGreatEx.Resources;
+  using SydeLor.RGreatEx.i18n;
+  using SydeLor.RGreatEx.Services;
+  using SR = SydeLor.RGreatEx.Resources.SR;
   using SydeLor.RGreatEx.Utils.Services;
   using JetBrains.CommonControls.Validation;
   using JetBrains.ReSharper.Psi.Tree;
@@ -184,7 +187,7 @@ namespace SydeLor.RGreatEx.UI.Refactoring.MoveStringToResource.FromEditor
           {
             var manager = ResourceManager.GetInstance(resFile.Value.ProjectFile.GetProject());
             var provider = manager.GetResourceProvider(resFile.Value);
-            var resCode = provider.GetCodeProvider(resFile.Value);
+            var resCode = manager.GetCodeProvider(resFile.Value);
             var keys = provider.FindStringKeys(resFile.Value, currentValue);
 
             if (resCode.CanGetCodeForStrings(resFile.Value, this.GetLiterals()))
@@ -274,7 +277,7 @@ namespace SydeLor.RGreatEx.UI.Refactoring.MoveStringToResource.FromEditor
         var manager = ResourceManager.GetInstance(this.Workflow.StringLiteral.GetProject());
         manager.LastSelectedResourceFile = this.SelectedResourceFile;
 
-        this.Workflow.SetParameters(resourceKey, this.SelectedResourceFile, moveSameStrings, new JetBrains.Util.HashSet<SydeLor.RGreatEx.Utils.Visitors.StringLiteralDescriptor>());
+        this.Workflow.SetParameters(new MoveStringToResourceParameters(resourceKey, null, this.SelectedResourceFile, moveSameStrings, new JetBrains.Util.HashSet<SydeLor.RGreatEx.Services.Visitors.StringLiteralDescriptor>()));
         this.Workflow.OptimizeUsings = optimizeUsings;
         // Pending changes from an earlier pass through this page are dropped so they are not
         // applied twice.

@@ -7,6 +7,7 @@ using JetBrains.ActionManagement;
 using JetBrains.ProjectModel;
 using JetBrains.ReSharper.Psi.Tree;
 using JetBrains.ReSharper.Refactorings.Workflow;
+using JetBrains.ReSharper.Refactorings.Workflow.WinForms;
 using JetBrains.Shell;
 using JetBrains.Shell.Progress;
 
