@@ -31,8 +31,8 @@ namespace SydeLor.Licensing
         {
             if (info == null) throw new ArgumentNullException("info");
             if (label == null) throw new ArgumentNullException("label");
-            label.Text = info.ToString();
-            label.ForeColor = info.IsValid ? SystemColors.ControlText : Color.Red;
+            // No key at all reads as the designer's "not registered"; a key that does not parse, as the invalid-key text.
+            label.Text = string.IsNullOrEmpty(info.Key) ? "not registered" : info.ToString();
         }
 
         private LicenseInfo ParseLicense()
@@ -40,15 +40,21 @@ namespace SydeLor.Licensing
             return product.ParseLicense(txtKey.Text.Trim(), txtSignature.Text.Trim());
         }
 
+        private void ShowParsed(LicenseInfo info)
+        {
+            lblLicenseInfo.Text = info.ToString();
+            lblLicenseInfo.ForeColor = info.IsValid ? SystemColors.ControlText : Color.Red;
+        }
+
         private void OnLicenseTextChanged(object sender, EventArgs e)
         {
-            PrintLicenseInfo(ParseLicense(), lblLicenseInfo);
+            ShowParsed(ParseLicense());
         }
 
         private void OnBtnOkClick(object sender, EventArgs e)
         {
             LicenseInfo info = ParseLicense();
-            PrintLicenseInfo(info, lblLicenseInfo);
+            ShowParsed(info);
             if (!info.IsValid)
                 return;
 

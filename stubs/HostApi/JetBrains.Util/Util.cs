@@ -128,8 +128,8 @@ namespace JetBrains.Util
     public static bool Verbose = Environment.GetEnvironmentVariable("HOST_VERBOSE") != null;
 
     public static void Assert(bool condition, string message) { if (!condition) Console.Error.WriteLine("[assert] " + message); }
-    public static void LogException(Exception e) { Console.Error.WriteLine("[log] " + e); }
-    public static void LogExceptionSilently(Exception e) { Console.Error.WriteLine("[log] " + e); }
+    public static void LogException(Exception e) { Console.Error.WriteLine("[log] " + (Verbose ? e.ToString() : e.GetType().Name + ": " + e.Message)); }
+    public static void LogExceptionSilently(Exception e) { LogException(e); }
     public static void LogMessage(string message, params object[] args)
     {
       if (Verbose) Console.Error.WriteLine("[log] " + (args.Length > 0 ? string.Format(message, args) : message));

@@ -1,0 +1,94 @@
+// The host program (stand-in for the IDE): loads a solution and the plug-in, starts the plug-in's components and runs
+// one host command, printing what the host would show.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using JetBrains.UI.Shell;
+using StandIn;
+
+public static class Program
+{
+  private const string Usage =
+    "usage: mono Host.exe [--settings DIR] [--batch] <solution or folder> <command> [arguments]\n" +
+    "  options [--set control=value ...]   the options dialog with the plug-in's pages";
+
+  public static int Main(string[] args)
+  {
+    var arguments = new List<string>(args);
+    string settings = Option(arguments, "--settings");
+    if (settings != null) Environment.SetEnvironmentVariable("HOST_SETTINGS_DIR", Path.GetFullPath(settings));
+    bool batch = arguments.Remove("--batch");
+    if (arguments.Count < 2)
+    {
+      Console.Error.WriteLine(Usage);
+      return 2;
+    }
+
+    // The host's network settings: the licence check's packets and web requests stay on this machine unless set.
+    Default("SYDELOR_LICENSE_ADDRESS", "127.0.0.1");
+    Default("http_proxy", "http://127.0.0.1:8799/");
+    WindowUtil.BatchMode = batch || string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY"));
+
+    Solution solution = Host.OpenSolution(arguments[0]);
+    Container container = Container.Start(Container.PlugInAssemblies(AppDomain.CurrentDomain.BaseDirectory));
+    container.OpenSolution(solution);
+    Console.WriteLine("[host] solution {0}: {1}", solution.Name, string.Join(", ", solution.Projects.Select(p => p.Name + " (" + p.ProjectKind + ")").ToArray()));
+
+    int result;
+    switch (arguments[1])
+    {
+      case "options":
+        result = Options(container, solution, arguments.Skip(2).ToList());
+        break;
+      default:
+        Console.Error.WriteLine(Usage);
+        return 2;
+    }
+
+    foreach (var file in Host.Documents(solution).SaveAll())
+      Console.WriteLine("[saved] {0}", file.Location.FullPath);
+    container.SaveSettings();
+    return result;
+  }
+
+  private static int Options(Container container, Solution solution, List<string> arguments)
+  {
+    using (var dialog = new OptionsDialog(container.OptionsPages, solution))
+    {
+      if (!WindowUtil.BatchMode)
+        return dialog.ShowDialog() == DialogResult.OK ? 0 : 1;
+      string set;
+      bool changed = false;
+      while ((set = Option(arguments, "--set")) != null)
+      {
+        int equals = set.IndexOf('=');
+        if (!dialog.SetValue(set.Substring(0, equals), set.Substring(equals + 1)))
+        {
+          Console.Error.WriteLine("no control named {0}", set.Substring(0, equals));
+          return 1;
+        }
+        changed = true;
+      }
+      dialog.Print();
+      if (changed)
+        Console.WriteLine(dialog.PressOk() ? "[options] OK" : "[options] a page refused the values");
+      return 0;
+    }
+  }
+
+  private static string Option(List<string> arguments, string name)
+  {
+    int index = arguments.IndexOf(name);
+    if (index < 0 || index + 1 >= arguments.Count) return null;
+    string value = arguments[index + 1];
+    arguments.RemoveRange(index, 2);
+    return value;
+  }
+
+  private static void Default(string variable, string value)
+  {
+    if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable(variable))) Environment.SetEnvironmentVariable(variable, value);
+  }
+}
