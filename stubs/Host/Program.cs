@@ -12,7 +12,9 @@ public static class Program
 {
   private const string Usage =
     "usage: mono Host.exe [--settings DIR] [--batch] <solution or folder> <command> [arguments]\n" +
-    "  options [--set control=value ...]   the options dialog with the plug-in's pages";
+    "  options [--set control=value ...]   the options dialog with the plug-in's pages\n" +
+    "  bulbs <file>:<line>:<col>[-<line>:<col>]          the context actions (and quick fixes) offered there\n" +
+    "  run <file>:<line>:<col>[-<line>:<col>] <text>     execute the one with that text; print the changed files";
 
   public static int Main(string[] args)
   {
@@ -42,14 +44,37 @@ public static class Program
       case "options":
         result = Options(container, solution, arguments.Skip(2).ToList());
         break;
+      case "bulbs":
+      case "run":
+        if (arguments.Count < (arguments[1] == "run" ? 4 : 3)) { Console.Error.WriteLine(Usage); return 2; }
+        var control = Position.Open(solution, arguments[2]);
+        var bulbs = BulbRunner.ContextActions(container, solution, control);
+        if (arguments[1] == "bulbs")
+        {
+          foreach (var bulb in bulbs) Console.WriteLine("[bulb] {0}", bulb.Text);
+          result = 0;
+          break;
+        }
+        var item = bulbs.FirstOrDefault(b => b.Text == arguments[3]);
+        if (item == null)
+        {
+          Console.Error.WriteLine("no bulb \"{0}\" there; offered: {1}", arguments[3], string.Join(" | ", bulbs.Select(b => b.Text).ToArray()));
+          return 1;
+        }
+        Console.WriteLine("[run] {0}", item.Text);
+        var before = Changes.Snapshot(solution);
+        item.Execute(solution, control);
+        Changes.Print(solution, before);
+        result = 0;
+        break;
       default:
         Console.Error.WriteLine(Usage);
         return 2;
     }
 
-    foreach (var file in Host.Documents(solution).SaveAll())
-      Console.WriteLine("[saved] {0}", file.Location.FullPath);
+    Host.Documents(solution).SaveAll();
     container.SaveSettings();
+    container.Shutdown();
     return result;
   }
 

@@ -62,9 +62,14 @@ namespace JetBrains.Application
       public void ExecuteOrQueueReadLock(string name, System.Action action) { action(); }
     }
 
+    /// <summary>Runs the action on the primary thread (this one); in batch mode a window is not shown but printed.</summary>
     public class ShellDispatcher
     {
-      public void Invoke(string name, System.Action action) { action(); }
+      public void Invoke(string name, System.Action action)
+      {
+        if (JetBrains.UI.Shell.WindowUtil.BatchMode && name.StartsWith("Show ")) Console.WriteLine("[dialog] {0} (batch mode: not shown)", name.Substring(5));
+        else action();
+      }
     }
   }
 

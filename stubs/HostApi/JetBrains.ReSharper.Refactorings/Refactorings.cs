@@ -355,3 +355,21 @@ namespace JetBrains.ReSharper.CodeView.Highlighting
   {
   }
 }
+
+namespace StandIn
+{
+  using JetBrains.ReSharper.Refactorings;
+  using JetBrains.ReSharper.Refactorings.IntroduceVariable;
+
+  /// <summary>The host's introduce-variable check: an expression can be introduced unless it is an assignment target.</summary>
+  public class IntroduceVariableCheck : IIntroduceVariable
+  {
+    public void CheckExpression(IExpression expression)
+    {
+      if (expression == null) throw new RefactoringException("No expression");
+      if (expression.GetContainingElement<JetBrains.ReSharper.Psi.CSharp.Tree.IAssignmentExpression>(false) is JetBrains.ReSharper.Psi.CSharp.Tree.IAssignmentExpression assignment
+          && assignment.Dest == expression)
+        throw new RefactoringException("An assignment target cannot be introduced");
+    }
+  }
+}

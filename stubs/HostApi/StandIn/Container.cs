@@ -137,6 +137,14 @@ namespace StandIn
       return constructor != null ? constructor.Invoke(new[] { owner }) : Activator.CreateInstance(type, true);
     }
 
+    /// <summary>Closes the shell as the host does at exit: the started components are disposed, the last started first.</summary>
+    public void Shutdown()
+    {
+      for (int i = started.Count - 1; i >= 0; i--)
+        if (started[i] is IDisposable) ((IDisposable) started[i]).Dispose();
+      started.Clear();
+    }
+
     /// <summary>Writes the components that keep XML settings into the settings file.</summary>
     public void SaveSettings()
     {

@@ -73,7 +73,13 @@ namespace StandIn
 
     private readonly Dictionary<IProjectFile, FileElement> files = new Dictionary<IProjectFile, FileElement>();
 
+    public static System.Func<ISolution, IDeclarationsCache> DeclarationsCacheFactory;
+
     public StandInPsiManager(ISolution solution) : base(solution) { }
+
+    public override IDeclarationsCache GetDeclarationsCache(DeclarationsCacheScope scope, bool caseSensitive) { return DeclarationsCacheFactory(Solution); }
+
+    public override PredefinedType PredefinedType { get { IProject project = Solution.GetAllProjects().FirstOrDefault(); return PredefinedType.GetInstance(project as IPsiModule); } }
 
     public override IFile GetPsiFile(IProjectFile projectFile)
     {
@@ -99,6 +105,15 @@ namespace StandIn
   /// <summary>Opens a solution in the stand-in: its model, documents and PSI.</summary>
   public static class Host
   {
+    static Host()
+    {
+      StandInPsiManager.Parsers[PsiLanguageType.CSHARP] = Roslyn.CsConverter.Parse;
+      JetBrains.ReSharper.Psi.CSharp.CSharpElementFactory.Factory = owner => new Roslyn.CsElementFactory();
+      JetBrains.ReSharper.Daemon.ContextActionDataProviders.Factory = (s, textControl) => new DataProvider(s, textControl);
+      Roslyn.Semantics.Register();
+      LanguageSpecific.Instance.Register("CSHARP", typeof (JetBrains.ReSharper.Refactorings.IntroduceVariable.IIntroduceVariable), new IntroduceVariableCheck());
+    }
+
     public static Solution OpenSolution(string path)
     {
       Solution solution = SolutionReader.Load(path);

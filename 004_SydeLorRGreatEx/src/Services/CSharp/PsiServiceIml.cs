@@ -161,6 +161,20 @@ namespace SydeLor.RGreatEx.Services.CSharp
 
 
     [CanBeNull]
+    public override IReference GetReference([CanBeNull] IElement element)
+    {
+      // Calls carry their reference on the invoked name; creations and indexers on themselves.
+      if (element is IInvocationExpression && ((IInvocationExpression) element).InvokedExpression is IReferenceExpression)
+        return ((IReferenceExpression) ((IInvocationExpression) element).InvokedExpression).Reference;
+      if (element is IObjectCreationExpression)
+        return ((IObjectCreationExpression) element).ConstructorReference;
+      if (element is IElementAccessExpression)
+        return ((IElementAccessExpression) element).Reference;
+
+      return base.GetReference(element);
+    }
+
+    [CanBeNull]
     public override IArgumentsOwner GetArgumentList([CanBeNull] IArgument argument)
     {
       if (argument != null && argument is ICSharpArgumentNode)

@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using JetBrains.ReSharper.Feature.Services.Bulbs;
+using JetBrains.ReSharper.Psi;
+using JetBrains.TextControl;
+using StandIn;
+
+namespace SydeLor.Tests
+{
+	/// <summary>
+	/// The host's editor in this process: a copy of the example solution opened with the plug-in's components started,
+	/// and the bulbs offered at a place (file:line:col[-line:col]), as the host program's bulbs command lists them.
+	/// </summary>
+	internal sealed class Editor : IDisposable
+	{
+		private readonly HostRun files = new HostRun();
+		public readonly Solution Solution;
+		private readonly Container container;
+
+		public Editor() {
+			Environment.SetEnvironmentVariable("HOST_SETTINGS_DIR", files.Settings);
+			Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:8799/");
+			JetBrains.UI.Shell.WindowUtil.BatchMode = true;
+			Solution = Host.OpenSolution(files.Solution);
+			container = Container.Start(Container.PlugInAssemblies(Path.GetDirectoryName(typeof(Editor).Assembly.Location)));
+			container.OpenSolution(Solution);
+		}
+
+		public List<IBulbItem> Bulbs(string position, out ITextControl control) {
+			control = Position.Open(Solution, position);
+			return BulbRunner.ContextActions(container, Solution, control);
+		}
+
+		public string[] Offered(string position) {
+			ITextControl control;
+			return Bulbs(position, out control).Select(b => b.Text).ToArray();
+		}
+
+		/// <summary>Executes the bulb with that text as the host does; returns what it printed.</summary>
+		public string Run(string position, string text) {
+			ITextControl control;
+			IBulbItem item = Bulbs(position, out control).First(b => b.Text == text);
+			string printed = Printed(() => item.Execute(Solution, control));
+			Host.Documents(Solution).SaveAll();
+			return printed;
+		}
+
+		/// <summary>
+		/// Runs what the bulb runs once the licence check has passed: its work in a PSI transaction
+		/// (ExecuteInternal(), else ExecuteInternal(object[])), then the post-transaction step.
+		/// </summary>
+		public void RunBehindLicenceCheck(string position, string text, string typeName = null) {
+			ITextControl control;
+			IBulbItem item = Bulbs(position, out control).First(b => b.Text == text && (typeName == null || b.GetType().FullName == typeName));
+			const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+			MethodInfo work = item.GetType().GetMethod("ExecuteInternal", flags, null, Type.EmptyTypes, null);
+			object[] arguments = new object[0];
+			if (work == null || work.IsAbstract) {
+				work = item.GetType().GetMethod("ExecuteInternal", flags, null, new[] { typeof(object[]) }, null);
+				arguments = new object[] { new object[0] };
+			}
+			PsiManager.GetInstance(Solution).DoTransaction(args => work.Invoke(item, arguments));
+			MethodInfo post = item.GetType().GetMethod("ExecuteInternalPostPSITransaction", flags);
+			if (post != null) post.Invoke(item, new object[] { new object[0] });
+			Host.Documents(Solution).SaveAll();
+		}
+
+		public static string Printed(Action action) {
+			TextWriter console = Console.Out;
+			var output = new StringWriter();
+			Console.SetOut(output);
+			try { action(); } finally { Console.SetOut(console); }
+			return output.ToString();
+		}
+
+		/// <summary>Saves the components' settings as the host does at exit; returns the settings file's text.</summary>
+		public string SavedSettings() {
+			container.SaveSettings();
+			return File.ReadAllText(Directory.GetFiles(files.Settings, "*.xml", SearchOption.AllDirectories).Single());
+		}
+
+		public string Line(string relativePath, int line) { return files.Read(relativePath).Split('\n')[line - 1].Trim(); }
+
+		public string Read(string relativePath) { return files.Read(relativePath); }
+
+		public void Dispose() {
+			container.Shutdown();
+			files.Dispose();
+		}
+	}
+}
