@@ -13,7 +13,6 @@ Option Explicit On
 
 Imports System
 
-Namespace VbApp
     
     <System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0"),  _
      System.Diagnostics.DebuggerNonUserCodeAttribute(),  _
@@ -62,4 +61,3 @@ Namespace VbApp
             End Get
         End Property
     End Class
-End Namespace

@@ -40,9 +40,9 @@ namespace SydeLor.Tests
 		}
 
 		/// <summary>Executes the bulb with that text as the host does; returns what it printed.</summary>
-		public string Run(string position, string text) {
+		public string Run(string position, string text, string typeName = null) {
 			ITextControl control;
-			IBulbItem item = Bulbs(position, out control).First(b => b.Text == text);
+			IBulbItem item = Bulbs(position, out control).First(b => b.Text == text && (typeName == null || b.GetType().FullName == typeName));
 			string printed = Printed(() => item.Execute(Solution, control));
 			Host.Documents(Solution).SaveAll();
 			return printed;

@@ -39,6 +39,7 @@ namespace StandIn
     {
       var container = new Container();
       Current = container;
+      SettingsStore.Reload();
       foreach (Assembly assembly in assemblies)
         container.types.AddRange(assembly.GetTypes().Where(t => !t.IsAbstract && t.IsClass));
 

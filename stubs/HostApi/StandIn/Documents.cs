@@ -108,7 +108,9 @@ namespace StandIn
     static Host()
     {
       StandInPsiManager.Parsers[PsiLanguageType.CSHARP] = Roslyn.CsConverter.Parse;
+      StandInPsiManager.Parsers[PsiLanguageType.VBASIC] = Roslyn.VbConverter.Parse;
       JetBrains.ReSharper.Psi.CSharp.CSharpElementFactory.Factory = owner => new Roslyn.CsElementFactory();
+      JetBrains.ReSharper.Psi.VB.VBElementFactory.Factory = module => new Roslyn.VbElementFactory();
       JetBrains.ReSharper.Daemon.ContextActionDataProviders.Factory = (s, textControl) => new DataProvider(s, textControl);
       Roslyn.Semantics.Register();
       LanguageSpecific.Instance.Register("CSHARP", typeof (JetBrains.ReSharper.Refactorings.IntroduceVariable.IIntroduceVariable), new IntroduceVariableCheck());

@@ -129,11 +129,11 @@ namespace SydeLor.RGreatEx.VB.ContextActions
 			// A declaration is shown by its qualified VB name; any other accessor is shown by its
 			// string form.
 			if (typedAccess is IDeclaration)
-				text_ = SR.UseStringEmptyFormat(DeclaredElementPresenter.Format(
+				text_ = SR.ReplaceByFormat(DeclaredElementPresenter.Format(
 					JetBrains.ReSharper.Psi.VB.VBLanguageService.VBASIC,
 					DeclaredElementPresenter.KIND_QUALIFIED_NAME_PRESENTER, ((IDeclaration)typedAccess_).DeclaredElement));
 			else
-				text_ = SR.UseStringEmptyFormat(Convert.ToString(typedAccess));
+				text_ = SR.ReplaceByFormat(Convert.ToString(typedAccess));
 		}
 
 		public void Execute(ISolution solution, ITextControl textControl)

@@ -271,7 +271,11 @@ namespace StandIn.Roslyn
 
     public override bool Equals(object obj) { var other = obj as DeclaredElement; return other != null && SymbolEqualityComparer.Default.Equals(Symbol.OriginalDefinition, other.Symbol.OriginalDefinition); }
     public override int GetHashCode() { return SymbolEqualityComparer.Default.GetHashCode(Symbol.OriginalDefinition); }
-    public override string ToString() { return Symbol.ToDisplayString(); }
+    /// <summary>The qualified name (Namespace.Type.Member), the same in C# and VB.</summary>
+    public override string ToString() { return Symbol.ToDisplayString(QualifiedName); }
+
+    private static readonly SymbolDisplayFormat QualifiedName = new SymbolDisplayFormat(
+      typeQualificationStyle: SymbolDisplayTypeQualificationStyle.NameAndContainingTypesAndNamespaces, memberOptions: SymbolDisplayMemberOptions.IncludeContainingType);
   }
 
   public class TypeElement : DeclaredElement, ITypeElement
