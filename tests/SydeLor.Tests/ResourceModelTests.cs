@@ -1,6 +1,7 @@
 using System.Globalization;
 using System.Linq;
 using JetBrains.ProjectModel;
+using JetBrains.ReSharper.Psi.Tree;
 using JetBrains.ReSharper.Psi.Xml.Tree;
 using StandIn;
 using SydeLor.RGreatEx.i18n;
@@ -67,6 +68,21 @@ namespace SydeLor.Tests
 				Assert.True(neutral.IsDefaultCultureFor(german));
 				Assert.False(neutral.IsCultureSpecificFor(german));
 				Assert.False(german.IsDefaultCultureFor(neutral));
+			}
+		}
+
+		[Theory]
+		[InlineData("CsApp", "Resources.resx", "Greeting", "CsApp/Program.cs:12:32", "CsApp.Properties.Resources.Greeting")]
+		[InlineData("VbApp", "Strings.resx", "PressKey", "VbApp/Module1.vb:7:30", "VbApp.Strings.PressKey")]
+		public void CodeProviderGivesTheTypedAccessorCodeOfAKey(string projectName, string resx, string key, string literalAt, string code) {
+			using (var editor = new Editor()) {
+				Project project = editor.Solution.Projects.Single(p => p.Name == projectName);
+				ResourceProvider provider = new ResxFileProviderFactory().Create(project);
+				ResourceFile file = provider.CreateResourceFile(project.AllFiles.Single(f => f.Name == resx));
+				ResourceCodeProvider codeProvider = provider.CodeProviders.First(c => c.Supported(file));
+				ResourceAccessor accessor = codeProvider.GetResourceAccessors(file, key).Single();
+				IExpression literal = new DataProvider(editor.Solution, Position.Open(editor.Solution, literalAt)).GetSelectedElement<IExpression>(true, true);
+				Assert.Equal(code, codeProvider.CreateExpression(accessor, literal).GetText());
 			}
 		}
 
