@@ -26,5 +26,12 @@ namespace CsApp
             string greeting = Properties.Resources.Greeting;
             Console.WriteLine(greeting + empty + mask + total + same);
         }
+
+        #region Don't localize
+        private static string Tag()
+        {
+            return "internal tag";
+        }
+        #endregion
     }
 }

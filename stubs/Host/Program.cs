@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using JetBrains.ProjectModel;
 using JetBrains.UI.Shell;
 using StandIn;
 
@@ -13,6 +14,7 @@ public static class Program
   private const string Usage =
     "usage: mono Host.exe [--settings DIR] [--batch] <solution or folder> <command> [arguments]\n" +
     "  options [--set control=value ...]   the options dialog with the plug-in's pages\n" +
+    "  daemon <file>                                     the file's highlightings: line:col-line:col severity id tooltip\n" +
     "  bulbs <file>:<line>:<col>[-<line>:<col>]          the context actions (and quick fixes) offered there\n" +
     "  run <file>:<line>:<col>[-<line>:<col>] <text>     execute the one with that text; print the changed files";
 
@@ -44,11 +46,19 @@ public static class Program
       case "options":
         result = Options(container, solution, arguments.Skip(2).ToList());
         break;
+      case "daemon":
+        if (arguments.Count < 3) { Console.Error.WriteLine(Usage); return 2; }
+        ProjectFile file = solution.FindFile(Path.Combine(solution.Folder, arguments[2]));
+        if (file == null) { Console.Error.WriteLine("no file {0} in the solution", arguments[2]); return 1; }
+        foreach (var info in DaemonRunner.Run(container, solution, file)) Console.WriteLine(DaemonRunner.Describe(info));
+        result = 0;
+        break;
       case "bulbs":
       case "run":
         if (arguments.Count < (arguments[1] == "run" ? 4 : 3)) { Console.Error.WriteLine(Usage); return 2; }
         var control = Position.Open(solution, arguments[2]);
         var bulbs = BulbRunner.ContextActions(container, solution, control);
+        bulbs.AddRange(DaemonRunner.QuickFixes(container, solution, DocumentManager.GetInstance(solution).GetProjectFile(control.Document), control.CaretModel.Offset));
         if (arguments[1] == "bulbs")
         {
           foreach (var bulb in bulbs) Console.WriteLine("[bulb] {0}", bulb.Text);

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using JetBrains.ReSharper.Feature.Services.Bulbs;
+using JetBrains.ProjectModel;
 using JetBrains.ReSharper.Psi;
 using JetBrains.TextControl;
 using StandIn;
@@ -31,7 +32,14 @@ namespace SydeLor.Tests
 
 		public List<IBulbItem> Bulbs(string position, out ITextControl control) {
 			control = Position.Open(Solution, position);
-			return BulbRunner.ContextActions(container, Solution, control);
+			List<IBulbItem> bulbs = BulbRunner.ContextActions(container, Solution, control);
+			bulbs.AddRange(DaemonRunner.QuickFixes(container, Solution, DocumentManager.GetInstance(Solution).GetProjectFile(control.Document), control.CaretModel.Offset));
+			return bulbs;
+		}
+
+		/// <summary>The file's highlightings as the host program's daemon command prints them.</summary>
+		public string[] Highlightings(string relativePath) {
+			return DaemonRunner.Run(container, Solution, Solution.FindFile(Path.Combine(Solution.Folder, relativePath))).Select(DaemonRunner.Describe).ToArray();
 		}
 
 		public string[] Offered(string position) {
@@ -56,6 +64,10 @@ namespace SydeLor.Tests
 			ITextControl control;
 			IBulbItem item = Bulbs(position, out control).First(b => b.Text == text && (typeName == null || b.GetType().FullName == typeName));
 			const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+			if (!(item is JetBrains.ReSharper.Intentions.Legacy.ContextActionBase)) {
+				RunFixBehindLicenceCheck(item, control);
+				return;
+			}
 			MethodInfo work = item.GetType().GetMethod("ExecuteInternal", flags, null, Type.EmptyTypes, null);
 			object[] arguments = new object[0];
 			if (work == null || work.IsAbstract) {
@@ -65,6 +77,22 @@ namespace SydeLor.Tests
 			PsiManager.GetInstance(Solution).DoTransaction(args => work.Invoke(item, arguments));
 			MethodInfo post = item.GetType().GetMethod("ExecuteInternalPostPSITransaction", flags);
 			if (post != null) post.Invoke(item, new object[] { new object[0] });
+			Host.Documents(Solution).SaveAll();
+		}
+
+		/// <summary>
+		/// A quick fix's work once the licence check has passed: ExecuteImpl in a PSI transaction, then PostExecuteImpl. An item
+		/// of a fix with several items is first chosen on its fix, as executing the item does.
+		/// </summary>
+		private void RunFixBehindLicenceCheck(IBulbItem item, ITextControl control) {
+			const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+			object fix = item;
+			if (!(item is JetBrains.ReSharper.Intentions.QuickFixBase)) {
+				fix = item.GetType().GetFields(flags).Select(f => f.GetValue(item)).First(v => v is JetBrains.ReSharper.Intentions.QuickFixBase);
+				fix.GetType().GetFields(flags).First(f => f.FieldType == item.GetType()).SetValue(fix, item);
+			}
+			PsiManager.GetInstance(Solution).DoTransaction(args => fix.GetType().GetMethod("ExecuteImpl", flags).Invoke(fix, new object[] { Solution, control }));
+			fix.GetType().GetMethod("PostExecuteImpl", flags).Invoke(fix, new object[] { Solution, control });
 			Host.Documents(Solution).SaveAll();
 		}
 

@@ -25,7 +25,7 @@ namespace SydeLor.RGreatEx.Components
 
       // The string ids must match the ids the highlightings use when they look up their severity;
       // renaming one on a single side splits the two apart.
-      highlightingSettings.RegisterConfigurableSeverity("StringCouldBeMoveToResource", LOCALIZATION_GROUP,
+      highlightingSettings.RegisterConfigurableSeverity("LocalizableString", LOCALIZATION_GROUP,
                                                         SR.StringLiteralCouldMovedToResource,
                                                         SR.StringLiteralCouldMovedToResourceDescription,
                                                         Severity.SUGGESTION);

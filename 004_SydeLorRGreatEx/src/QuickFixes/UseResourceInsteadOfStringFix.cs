@@ -144,11 +144,11 @@ namespace SydeLor.RGreatEx.QuickFixes {
         this.quickFix = quickFix;
         this.resourceAccessor = resourceAccessor;
 
-        text_ = SR.UseStringEmptyFormat(resourceAccessor.Accessor.ToString());
+        text_ = SR.ReplaceByFormat(resourceAccessor.Accessor.ToString());
         if (resourceAccessor.Accessor is IDeclaredElement)
         {
           IDeclaredElement element = (IDeclaredElement)resourceAccessor.Accessor;
-          text_ = SR.UseStringEmptyFormat(DeclaredElementPresenter.Format(quickFix.Expression.Language, DeclaredElementPresenter.KIND_QUALIFIED_NAME_PRESENTER, element));
+          text_ = SR.ReplaceByFormat(DeclaredElementPresenter.Format(quickFix.Expression.Language, DeclaredElementPresenter.KIND_QUALIFIED_NAME_PRESENTER, element));
         }
       }
 

@@ -137,13 +137,13 @@ namespace JetBrains.ReSharper.Daemon
       private readonly HighlightingSettingsManager manager;
       public HighlightingSettings(HighlightingSettingsManager manager) { this.manager = manager; }
 
-      /// <summary>The host's setting "Severity.id" if there is one, else the registered default; DO_NOT_SHOW for an unknown id.</summary>
+      /// <summary>The host's setting "Severity.id" if there is one, else the registered default; WARNING for an id nobody registered.</summary>
       public Severity GetSeverity(string id)
       {
         string configured = JetBrains.Application.GlobalSettingsTable.Instance.GetString("Severity." + id, null);
         if (configured != null) return (Severity) Enum.Parse(typeof (Severity), configured);
         Severity severity;
-        return manager.defaults.TryGetValue(id, out severity) ? severity : Severity.DO_NOT_SHOW;
+        return manager.defaults.TryGetValue(id, out severity) ? severity : Severity.WARNING;
       }
     }
   }

@@ -46,6 +46,8 @@ namespace SydeLor.RGreatEx.Stages.Localization
       {
         // Empty mask and region arrays are passed when the matching option is off; the searcher
         // then gets no file-mask or region filter.
+        // A file that matches a mask is not searched (the searcher itself checks masks only per project file).
+        if (FilteredStringLiteralSearcher.IsFileMatch(file.ProjectFile.Location.Name, true, GetFileMasks())) return;
         var stringLiteralSearcher = new FilteredStringLiteralSearcher(GetFileMasks(), GetRegionNames(), null, null, NullProgressIndicator.Instance);
         stringLiteralSearcher.FindStringLiterals(file, file.ToTreeNode());
         // The resource manager and PSI service are looked up only when the file holds at least one
