@@ -25,6 +25,7 @@ namespace CsApp
             bool same = path.Equals(newLine);
             string greeting = Properties.Resources.Greeting;
             Console.WriteLine(greeting + empty + mask + total + same);
+            Console.WriteLine("c:\\temp");
         }
 
         #region Don't localize

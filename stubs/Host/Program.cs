@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using JetBrains.ProjectModel;
+using JetBrains.TextControl;
 using JetBrains.UI.Shell;
 using StandIn;
 
@@ -16,7 +17,10 @@ public static class Program
     "  options [--set control=value ...]   the options dialog with the plug-in's pages\n" +
     "  daemon <file>                                     the file's highlightings: line:col-line:col severity id tooltip\n" +
     "  bulbs <file>:<line>:<col>[-<line>:<col>]          the context actions (and quick fixes) offered there\n" +
-    "  run <file>:<line>:<col>[-<line>:<col>] <text>     execute the one with that text; print the changed files";
+    "  run <file>:<line>:<col>[-<line>:<col>] <text>     execute the one with that text; print the changed files\n" +
+    "  action <action id> <file>:<line>:<col>[-<line>:<col>]   run an action (Move, Rename, the plug-in's) there\n" +
+    "  tool <file>                                       run the file's custom tool (its Generator) as Visual Studio does\n" +
+    "  (run and action take [--set control=value ...]: values for the wizard pages' controls)";
 
   public static int Main(string[] args)
   {
@@ -40,9 +44,36 @@ public static class Program
     container.OpenSolution(solution);
     Console.WriteLine("[host] solution {0}: {1}", solution.Name, string.Join(", ", solution.Projects.Select(p => p.Name + " (" + p.ProjectKind + ")").ToArray()));
 
+    string set;
+    while (arguments[1] != "options" && (set = Option(arguments, "--set")) != null)
+      WorkflowRunner.Values.Add(new KeyValuePair<string, string>(set.Substring(0, set.IndexOf('=')), set.Substring(set.IndexOf('=') + 1)));
+
     int result;
     switch (arguments[1])
     {
+      case "action":
+      {
+        if (arguments.Count < 4) { Console.Error.WriteLine(Usage); return 2; }
+        var action = JetBrains.ActionManagement.ActionManager.Instance.GetAction(arguments[2]);
+        if (action == null) { Console.Error.WriteLine("no action {0}", arguments[2]); return 1; }
+        ITextControl textControl = Position.Open(solution, arguments[3]);
+        var files = Changes.Snapshot(solution);
+        var context = ActionContext.Create(solution, textControl);
+        Console.WriteLine("[action] {0}{1}", action.Id, action.Update(context) ? string.Empty : " (not available here)");
+        action.Execute(context);
+        Changes.Print(solution, files);
+        result = 0;
+        break;
+      }
+      case "tool":
+      {
+        if (arguments.Count < 3) { Console.Error.WriteLine(Usage); return 2; }
+        ProjectFile resx = solution.FindFile(Path.Combine(solution.Folder, arguments[2]));
+        if (resx == null) { Console.Error.WriteLine("no file {0} in the solution", arguments[2]); return 1; }
+        CustomTools.Run(resx);
+        result = 0;
+        break;
+      }
       case "options":
         result = Options(container, solution, arguments.Skip(2).ToList());
         break;

@@ -21,7 +21,7 @@ namespace SydeLor.Tests
 				Assert.Contains("12:31-12:45 HINT UseResourceInsteadOfString Use resource instead of string...", cs);
 				Assert.Contains("24:45-24:65 SUGGESTION LocalizableString Localizable string", cs);
 				// The literal inside #region Don't localize is not flagged.
-				Assert.DoesNotContain(cs, h => h.StartsWith("33:"));
+				Assert.DoesNotContain(cs, h => h.StartsWith("34:"));
 				string[] vb = editor.Highlightings("VbApp/Module1.vb");
 				Assert.Contains("6:27-6:53 SUGGESTION LocalizableString Localizable string", vb);
 				Assert.Contains("7:27-7:42 HINT UseResourceInsteadOfString Use resource instead of string...", vb);
@@ -35,7 +35,7 @@ namespace SydeLor.Tests
 				Assert.DoesNotContain(editor.Highlightings(Program), h => h.StartsWith("24:45-"));
 
 				GlobalSettingsTable.Instance.SetBoolean(Common + "UseRegions", false);
-				Assert.Contains(editor.Highlightings(Program), h => h.StartsWith("33:20-33:34 SUGGESTION LocalizableString"));
+				Assert.Contains(editor.Highlightings(Program), h => h.StartsWith("34:20-34:34 SUGGESTION LocalizableString"));
 
 				GlobalSettingsTable.Instance.SetBoolean(CSharp + "SuppressMoveStringWarning", true);
 				string[] suppressed = editor.Highlightings(Program);

@@ -308,7 +308,7 @@ namespace JetBrains.ProjectModel
     public static bool IsWebApplication(IProject project) { return project != null && project.IsWebApplication(); }
   }
 
-  public enum ProjectItemKind { FILE, PHYSICAL_FILE, PHYSICAL_DIRECTORY, PROJECT }
+  public enum ProjectItemKind { PHYSICAL_FILE, FILE = PHYSICAL_FILE, PHYSICAL_DIRECTORY, PROJECT }
 
   [Flags]
   public enum ProjectKind

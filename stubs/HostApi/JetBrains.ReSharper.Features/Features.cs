@@ -63,7 +63,12 @@ namespace JetBrains.ReSharper.Features.Common.Occurences
 
   public class OccurenceSection
   {
-    public OccurenceSection(ICollection<IOccurence> occurences) { Occurences = occurences; Model = new TreeSectionModel(); }
+    public OccurenceSection(ICollection<IOccurence> occurences)
+    {
+      Occurences = occurences;
+      Model = new TreeSectionModel();
+      foreach (IOccurence occurence in occurences) Model.Nodes.Add(new JetBrains.Util.DataStructures.TreeModel.TreeModelNode(occurence));
+    }
     public ICollection<IOccurence> Occurences { get; private set; }
     public int TotalCount { get { return Occurences.Count; } }
     public int FilteredCount { get { return Occurences.Count(o => o.IsValid); } }

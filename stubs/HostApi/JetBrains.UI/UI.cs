@@ -43,12 +43,29 @@ namespace JetBrains.UI.Shell
       PrintControls(form, "  ");
     }
 
+    /// <summary>Sets a control under the parent by its name: a check box's state, a list's item (by text or index) or a text.</summary>
+    public static bool SetValue(Control parent, string controlName, string value)
+    {
+      Control[] found = parent.Controls.Find(controlName, true);
+      if (found.Length == 0) return false;
+      Control control = found[0];
+      if (control is CheckBox) ((CheckBox) control).Checked = bool.Parse(value);
+      else if (control is ComboBox && ((ComboBox) control).DropDownStyle == ComboBoxStyle.DropDownList)
+      {
+        var combo = (ComboBox) control;
+        int index = combo.Items.Cast<object>().ToList().FindIndex(i => Convert.ToString(i) == value);
+        combo.SelectedIndex = index >= 0 ? index : int.Parse(value);
+      }
+      else control.Text = value.Replace("\\n", Environment.NewLine);
+      return true;
+    }
+
     public static void PrintControls(Control parent, string indent)
     {
       foreach (Control control in parent.Controls.Cast<Control>().OrderBy(c => c.TabIndex))
       {
         string value = control is CheckBox ? ((CheckBox) control).Checked.ToString()
-          : control is ListControl && ((ListControl) control).SelectedIndex >= 0 ? Convert.ToString(((ComboBox) control).SelectedItem)
+          : control is ComboBox && ((ComboBox) control).DropDownStyle == ComboBoxStyle.DropDownList && ((ComboBox) control).SelectedIndex >= 0 ? Convert.ToString(((ComboBox) control).SelectedItem)
           : control.Text;
         if (!string.IsNullOrEmpty(value) || control.Controls.Count == 0)
           Console.WriteLine("{0}{1} {2}: {3}", indent, control.GetType().Name, control.Name, (value ?? string.Empty).Replace("\r", "").Replace("\n", "\\n"));
@@ -139,13 +156,13 @@ namespace JetBrains.UI.TreeView
   public class TreeModelViewChecked : TreeModelPresentableView
   {
     private readonly Dictionary<TreeModelNode, CheckState> states = new Dictionary<TreeModelNode, CheckState>();
-    public TreeModelViewChecked(TreeModel model) : base(model) { }
-    public TreeModelViewChecked(TreeModel model, object descriptor) : base(model) { }
+    public TreeModelViewChecked(TreeModel model) : base(model) { Nodes = model.Nodes.Select(n => new TreeModelViewNode(n)).ToList(); }
+    public TreeModelViewChecked(TreeModel model, object descriptor) : this(model) { }
     public IEnumerable<TreeModelViewNode> IterateForward(Func<TreeModelViewNode, bool> filter) { return Nodes.Where(filter); }
     public TreeModelNode ViewToModel(TreeModelViewNode node) { return node.ModelNode; }
     public void SetNodeState(TreeModelNode node, CheckState state) { states[node] = state; }
     public CheckState GetNodeState(TreeModelViewNode node) { CheckState state; return states.TryGetValue(node.ModelNode, out state) ? state : CheckState.Checked; }
-    public List<TreeModelViewNode> Nodes = new List<TreeModelViewNode>();
+    public List<TreeModelViewNode> Nodes;
   }
 }
 

@@ -288,8 +288,10 @@ namespace JetBrains.Util.DataStructures
 
 namespace JetBrains.Util.DataStructures.TreeModel
 {
+  /// <summary>A flat tree model: one node per item.</summary>
   public class TreeModel
   {
+    public readonly List<TreeModelNode> Nodes = new List<TreeModelNode>();
   }
 
   public class TreeModelNode

@@ -113,6 +113,7 @@ namespace StandIn
       JetBrains.ReSharper.Psi.VB.VBElementFactory.Factory = module => new Roslyn.VbElementFactory();
       JetBrains.ReSharper.Daemon.ContextActionDataProviders.Factory = (s, textControl) => new DataProvider(s, textControl);
       Roslyn.Semantics.Register();
+      WorkflowRunner.Register();
       LanguageSpecific.Instance.Register("CSHARP", typeof (JetBrains.ReSharper.Refactorings.IntroduceVariable.IIntroduceVariable), new IntroduceVariableCheck());
     }
 

@@ -98,22 +98,7 @@ namespace StandIn
     /// <summary>Sets a control of a page by its name: a check box's state, a combo box's item or a text.</summary>
     public bool SetValue(string controlName, string value)
     {
-      foreach (var pair in pages)
-      {
-        Control[] found = controls[pair.Value].Controls.Find(controlName, true);
-        if (found.Length == 0) continue;
-        Control control = found[0];
-        if (control is CheckBox) ((CheckBox) control).Checked = bool.Parse(value);
-        else if (control is ComboBox && ((ComboBox) control).DropDownStyle == ComboBoxStyle.DropDownList)
-        {
-          var combo = (ComboBox) control;
-          int index = combo.Items.Cast<object>().ToList().FindIndex(i => Convert.ToString(i) == value);
-          combo.SelectedIndex = index >= 0 ? index : int.Parse(value);
-        }
-        else control.Text = value.Replace("\\n", Environment.NewLine);
-        return true;
-      }
-      return false;
+      return pages.Any(pair => WindowUtil.SetValue(controls[pair.Value], controlName, value));
     }
   }
 }

@@ -14,7 +14,7 @@ namespace StandIn
     public VsHierarchy(ProjectFile file) { this.file = file; }
 
     /// <summary>Runs the file's custom tool; the host sets how (see CustomTools).</summary>
-    public static Action<ProjectFile> CustomToolRunner = file => { throw new InvalidOperationException("No custom tool runner"); };
+    public static Action<ProjectFile> CustomToolRunner = CustomTools.Run;
 
     public int GetProperty(uint itemid, int propid, out object pvar)
     {
