@@ -36,6 +36,14 @@ namespace JetBrains.ReSharper.Psi.ExtensionsAPI.Tree
       children.Add(child);
     }
 
+    /// <summary>Puts the new child in the old one's place; the old one leaves the tree.</summary>
+    public void Swap(TreeElement oldChild, TreeElement newChild)
+    {
+      children[children.IndexOf(oldChild)] = newChild;
+      newChild.parent = this;
+      oldChild.parent = null;
+    }
+
     public virtual FileElement File { get { return parent == null ? this as FileElement : parent.File; } }
     public virtual PsiLanguageType Language { get { return File == null ? PsiLanguageType.UNKNOWN : File.Language; } }
     public virtual bool IsValid() { FileElement file = File; return file != null && file.IsCurrent; }
@@ -152,6 +160,33 @@ namespace JetBrains.ReSharper.Psi.ExtensionsAPI.Tree
     /// <summary>The file of the document's text now (parsed again after an edit).</summary>
     public abstract FileElement Reparse();
 
+    /// <summary>
+    /// Keeps this tree after an edit of one node's exact range, as the host's incremental reparse does: that node is
+    /// swapped for the new file's node at the new range, the nodes after it move by the change in length, and this file
+    /// takes the new text, so its other nodes stay valid. Returns the new node, or null (and this file stays replaced)
+    /// when no single node covered the range.
+    /// </summary>
+    public TreeElement Graft(TextRange range, FileElement newFile, TreeElement newNode)
+    {
+      TreeElement old = Descendants().FirstOrDefault(n => n.Offset == range.StartOffset && n.Length == range.Length && n.Length > 0);
+      if (old == null || newNode == null || newNode == newFile || newNode.Length == 0) return null;
+      int delta = newNode.Length - old.Length;
+      var inside = new System.Collections.Generic.HashSet<TreeElement>(old.Descendants());
+      foreach (TreeElement node in Descendants().ToList())
+        if (node != old && !inside.Contains(node) && node.Offset >= range.EndOffset) node.Offset += delta;
+      for (TreeElement ancestor = old.Parent as TreeElement; ancestor != null; ancestor = ancestor.Parent as TreeElement) ancestor.Length += delta;
+      ((TreeElement) newNode.Parent).Children.Remove(newNode);
+      TreeElement parent = (TreeElement) old.Parent;
+      parent.Swap(old, newNode);
+      Text = newFile.Text;
+      Replaced = false;
+      Grafted(newFile);
+      return newNode;
+    }
+
+    /// <summary>Takes what else of the new file the tree needs after a graft.</summary>
+    protected virtual void Grafted(FileElement newFile) { }
+
     /// <summary>The outermost node of the new file whose range is the given one.</summary>
     public static TreeElement NodeAt(FileElement file, TextRange range)
     {
@@ -184,7 +219,8 @@ namespace JetBrains.ReSharper.Psi.ExtensionsAPI
       IDocument document = file.ParsedDocument;
       document.ReplaceText(range, text);
       FileElement newFile = file.Reparse();
-      return FileElement.NodeAt(newFile, new TextRange(range.StartOffset, range.StartOffset + text.Length));
+      TreeElement node = FileElement.NodeAt(newFile, new TextRange(range.StartOffset, range.StartOffset + text.Length));
+      return file.Graft(range, newFile, node) ?? node;
     }
   }
 }

@@ -38,13 +38,20 @@ namespace StandIn.Roslyn
       }
     }
 
-    /// <summary>The syntax of this file's tree at the node's span (the file's tree may be the compilation's copy).</summary>
-    public SyntaxNode Syntax(SyntaxNode original)
+    /// <summary>
+    /// The syntax of this file's tree at the node's range now (the file's tree may be the compilation's copy, and a node
+    /// may have moved since it was made, when an edit before it was grafted into this tree).
+    /// </summary>
+    public SyntaxNode Syntax(TreeElement element, SyntaxNode original)
     {
-      if (Tree == null || original.SyntaxTree == Tree) return original;
-      return Tree.GetRoot().FindNode(original.Span, getInnermostNodeForTie: true)
-        .AncestorsAndSelf().FirstOrDefault(n => n.Span == original.Span && n.RawKind == original.RawKind) ?? original;
+      var span = new Microsoft.CodeAnalysis.Text.TextSpan(element.Offset, element.Length);
+      if (Tree == null || original.SyntaxTree == Tree && original.Span == span) return original;
+      return Tree.GetRoot().FindNode(span, getInnermostNodeForTie: true)
+        .AncestorsAndSelf().FirstOrDefault(n => n.Span == span && n.RawKind == original.RawKind) ?? original;
     }
+
+    /// <summary>After an edit grafted into this tree, the tree is the new file's.</summary>
+    protected override void Grafted(FileElement newFile) { Tree = ((CodeFile) newFile).Tree; }
   }
 
   /// <summary>A node made from a Roslyn syntax node.</summary>
@@ -253,8 +260,9 @@ namespace StandIn.Roslyn
         var file = projectFile == null ? null : PsiManager.GetInstance(Solution).GetPsiFile(projectFile) as CodeFile;
         if (file == null) continue;
         SyntaxNode syntax = reference.GetSyntax();
-        TreeElement node = file.NodesBySyntax.Where(pair => pair.Key.Span == syntax.Span).Select(pair => pair.Value).OfType<IDeclaration>().Cast<TreeElement>().FirstOrDefault()
-          ?? file.NodesBySyntax.Where(pair => pair.Key.Span.Contains(syntax.Span)).OrderBy(pair => pair.Key.Span.Length).Select(pair => pair.Value).OfType<IDeclaration>().Cast<TreeElement>().FirstOrDefault();
+        List<TreeElement> declarations = file.Descendants().Where(n => n is IDeclaration).ToList();
+        TreeElement node = declarations.FirstOrDefault(n => n.Offset == syntax.SpanStart && n.Length == syntax.Span.Length)
+          ?? declarations.Where(n => n.Offset <= syntax.SpanStart && syntax.Span.End <= n.Offset + n.Length).OrderBy(n => n.Length).FirstOrDefault();
         if (node != null) result.Add((IDeclaration) node);
       }
       return result;
@@ -402,7 +410,7 @@ namespace StandIn.Roslyn
       var file = element.File as CodeFile;
       SemanticModel model = file == null ? null : file.Model;
       if (model == null) return new ResolveResult(null, null);
-      SymbolInfo info = model.GetSymbolInfo(file.Syntax(syntax));
+      SymbolInfo info = model.GetSymbolInfo(file.Syntax(element, syntax));
       ISolution solution = element.GetSolution();
       return new ResolveResult(Elements.Of(info.Symbol, solution, model.Compilation),
         info.CandidateSymbols.Select(s => Elements.Of(s, solution, model.Compilation)).ToList());

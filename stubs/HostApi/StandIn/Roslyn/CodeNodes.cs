@@ -14,7 +14,7 @@ namespace StandIn.Roslyn
     public SyntaxNode SyntaxNode { get; set; }
 
     protected SemanticModel Model { get { var file = File as CodeFile; return file == null ? null : file.Model; } }
-    protected SyntaxNode CurrentSyntax { get { var file = File as CodeFile; return file == null ? SyntaxNode : file.Syntax(SyntaxNode); } }
+    protected SyntaxNode CurrentSyntax { get { var file = File as CodeFile; return file == null ? SyntaxNode : file.Syntax(this, SyntaxNode); } }
 
     protected T Child<T>() where T : class { return Children.OfType<T>().FirstOrDefault(); }
   }
