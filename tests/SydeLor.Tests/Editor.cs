@@ -47,6 +47,23 @@ namespace SydeLor.Tests
 			return Bulbs(position, out control).Select(b => b.Text).ToArray();
 		}
 
+		/// <summary>Runs a host action at the place as the host program's action command does (wizard pages get the values); returns what it printed.</summary>
+		public string Action(string id, string position, params string[] values) {
+			SetPageValues(values);
+			var action = JetBrains.ActionManagement.ActionManager.Instance.GetAction(id);
+			var context = ActionContext.Create(Solution, Position.Open(Solution, position));
+			string printed = Printed(() => { if (action.Update(context)) action.Execute(context); });
+			Host.Documents(Solution).SaveAll();
+			return printed;
+		}
+
+		/// <summary>Values for the wizard pages' controls, "name=value".</summary>
+		public void SetPageValues(params string[] values) {
+			WorkflowRunner.Values.Clear();
+			foreach (string value in values)
+				WorkflowRunner.Values.Add(new KeyValuePair<string, string>(value.Substring(0, value.IndexOf('=')), value.Substring(value.IndexOf('=') + 1)));
+		}
+
 		/// <summary>Executes the bulb with that text as the host does; returns what it printed.</summary>
 		public string Run(string position, string text, string typeName = null) {
 			ITextControl control;

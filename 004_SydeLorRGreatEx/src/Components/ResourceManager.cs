@@ -325,7 +325,9 @@ namespace SydeLor.RGreatEx.Components
         foreach (ResourceProvider provider in ResourceProviders)
           foreach (IProjectFile file in provider.FindResourcesByUsage(usage))
           {
-            ResourceFile resourceFile = GetInstance(file.GetProject()).FindAvailableResourceFile(file);
+            // A usage resolves into the generated class; its resource is the file it is generated from.
+            IProjectFile resource = DependsUponRelationship.GetDependsUponItemForItem(file) ?? file;
+            ResourceFile resourceFile = GetInstance(file.GetProject()).FindAvailableResourceFile(resource);
             if (resourceFile != null)
               return resourceFile;
           }

@@ -53,8 +53,15 @@ namespace StandIn
       saved[documentBase] = document.GetText();
     }
 
-    /// <summary>Forgets a document, so that the file is read again (after a tool rewrote it).</summary>
-    public void Reload(IProjectFile projectFile) { documents.Remove(projectFile); }
+    /// <summary>Reads the file again into its document (after a tool rewrote it), as the IDE does for a file changed on disk.</summary>
+    public void Reload(IProjectFile projectFile)
+    {
+      DocumentBase document;
+      if (!documents.TryGetValue(projectFile, out document)) return;
+      string text = File.ReadAllText(projectFile.Location.FullPath);
+      document.ReplaceText(new JetBrains.Util.TextRange(0, document.GetTextLength()), text);
+      saved[document] = text;
+    }
 
     /// <summary>Saves every changed document and returns their files.</summary>
     public IList<IProjectFile> SaveAll()

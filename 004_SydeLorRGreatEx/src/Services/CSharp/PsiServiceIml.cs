@@ -163,13 +163,17 @@ namespace SydeLor.RGreatEx.Services.CSharp
     [CanBeNull]
     public override IReference GetReference([CanBeNull] IElement element)
     {
-      // Calls carry their reference on the invoked name; creations and indexers on themselves.
-      if (element is IInvocationExpression && ((IInvocationExpression) element).InvokedExpression is IReferenceExpression)
-        return ((IReferenceExpression) ((IInvocationExpression) element).InvokedExpression).Reference;
-      if (element is IObjectCreationExpression)
-        return ((IObjectCreationExpression) element).ConstructorReference;
-      if (element is IElementAccessExpression)
-        return ((IElementAccessExpression) element).Reference;
+      // The reference of the enclosing expression: a call's invoked name, a name, a creation's
+      // constructor or an indexer.
+      var expression = element == null ? null : element.GetContainingElement<IExpression>(true);
+      if (expression is IInvocationExpression)
+        expression = ((IInvocationExpression) expression).InvokedExpression;
+      if (expression is IReferenceExpression)
+        return ((IReferenceExpression) expression).Reference;
+      if (expression is IObjectCreationExpression)
+        return ((IObjectCreationExpression) expression).ConstructorReference;
+      if (expression is IElementAccessExpression)
+        return ((IElementAccessExpression) expression).Reference;
 
       return base.GetReference(element);
     }
