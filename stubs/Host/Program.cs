@@ -14,7 +14,8 @@ public static class Program
 {
   private const string Usage =
     "usage: mono Host.exe [--settings DIR] [--batch] <solution or folder> <command> [arguments]\n" +
-    "  options [--set control=value ...]   the options dialog with the plug-in's pages\n" +
+    "  options [--set control=value ...] [--click button [--dialog control=value|button ...]]   the options dialog with the\n" +
+    "      plug-in's pages; a dialog a click opens is printed, given the --dialog values and closed by the --dialog button\n" +
     "  daemon <file>                                     the file's highlightings: line:col-line:col severity id tooltip\n" +
     "  bulbs <file>:<line>:<col>[-<line>:<col>]          the context actions (and quick fixes) offered there\n" +
     "  run <file>:<line>:<col>[-<line>:<col>] <text>     execute the one with that text; print the changed files\n" +
@@ -136,6 +137,19 @@ public static class Program
           return 1;
         }
         changed = true;
+      }
+      string button;
+      var dialogValues = new List<string>();
+      while ((set = Option(arguments, "--dialog")) != null) dialogValues.Add(set);
+      while ((button = Option(arguments, "--click")) != null)
+      {
+        Console.WriteLine("[options] click {0}", button);
+        using (DialogWatcher.Answer(dialogValues))
+          if (!dialog.Click(button))
+          {
+            Console.Error.WriteLine("no button named {0}", button);
+            return 1;
+          }
       }
       dialog.Print();
       if (changed)

@@ -95,6 +95,15 @@ namespace StandIn
       }
     }
 
+    /// <summary>Clicks a button of a page by its name.</summary>
+    public bool Click(string buttonName)
+    {
+      Button button = pages.Select(pair => controls[pair.Value].Controls.Find(buttonName, true).OfType<Button>().FirstOrDefault()).FirstOrDefault(b => b != null);
+      if (button == null) return false;
+      button.PerformClick();
+      return true;
+    }
+
     /// <summary>Sets a control of a page by its name: a check box's state, a combo box's item or a text.</summary>
     public bool SetValue(string controlName, string value)
     {
