@@ -153,6 +153,7 @@ namespace SydeLor.Licensing
                 {
                     return;
                 }
+                Logger.LogMessage("licence check: {0} bytes from {1}{2}", data.Length, from, IsFromUs(from) ? " (our own)" : string.Empty);
                 try
                 {
                     listener.OnBytesReceived(from, data);

@@ -31,6 +31,9 @@ public sealed class DialogWatcher : IDisposable
     foreach (string answer in answers.Where(a => a.Contains("=")))
       WindowUtil.SetValue(form, answer.Substring(0, answer.IndexOf('=')), answer.Substring(answer.IndexOf('=') + 1));
     WindowUtil.PrintForm(form);
+    // A message box draws its text itself (Mono keeps it in a field of its form).
+    var text = form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+    if (text != null) Console.WriteLine("  {0}", text.GetValue(form));
     Button button = answers.Where(a => !a.Contains("=")).Select(a => form.Controls.Find(a, true).OfType<Button>().FirstOrDefault()).FirstOrDefault(b => b != null);
     Console.WriteLine("[dialog] {0}", button != null ? "press " + button.Name : "close");
     if (button != null) button.PerformClick();

@@ -20,6 +20,7 @@ public static class Program
     "  bulbs <file>:<line>:<col>[-<line>:<col>]          the context actions (and quick fixes) offered there\n" +
     "  run <file>:<line>:<col>[-<line>:<col>] <text>     execute the one with that text; print the changed files\n" +
     "  action <action id> <file>:<line>:<col>[-<line>:<col>]   run an action (Move, Rename, the plug-in's) there\n" +
+    "  wait [seconds]                                    stay open (the components running) for a while\n" +
     "  tool <file>                                       run the file's custom tool (its Generator) as Visual Studio does\n" +
     "  (run and action take [--set control=value ...]: values for the wizard pages' controls)";
 
@@ -77,6 +78,11 @@ public static class Program
       }
       case "options":
         result = Options(container, solution, arguments.Skip(2).ToList());
+        break;
+      case "wait":
+        // The host stays open (its components running) for the seconds given.
+        System.Threading.Thread.Sleep(TimeSpan.FromSeconds(double.Parse(arguments.Count > 2 ? arguments[2] : "5", System.Globalization.CultureInfo.InvariantCulture)));
+        result = 0;
         break;
       case "daemon":
         if (arguments.Count < 3) { Console.Error.WriteLine(Usage); return 2; }

@@ -11,6 +11,7 @@ namespace SydeLor.Tests
 	{
 		public readonly string Solution = Path.Combine(Path.GetTempPath(), "examples-" + Guid.NewGuid().ToString("N"));
 		public readonly string Settings = Path.Combine(Path.GetTempPath(), "settings-" + Guid.NewGuid().ToString("N"));
+		public readonly System.Collections.Generic.Dictionary<string, string> Environment = new System.Collections.Generic.Dictionary<string, string>();
 
 		private static string Bin { get { return Path.GetDirectoryName(typeof(HostRun).Assembly.Location); } }
 
@@ -33,6 +34,7 @@ namespace SydeLor.Tests
 			var start = new ProcessStartInfo("mono", string.Format("\"{0}\" --settings \"{1}\" --batch \"{2}\" {3}", host, Settings, Solution, string.Join(" ", args))) {
 				UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
 			};
+			foreach (var variable in Environment) start.EnvironmentVariables[variable.Key] = variable.Value;
 			using (Process process = Process.Start(start)) {
 				string output = process.StandardOutput.ReadToEnd();
 				process.StandardError.ReadToEnd();

@@ -43,13 +43,15 @@ namespace JetBrains.UI.Shell
       PrintControls(form, "  ");
     }
 
-    /// <summary>Sets a control under the parent by its name: a check box's state, a list's item (by text or index) or a text.</summary>
+    /// <summary>Sets a control under the parent by its name: a check box's state, a list's item (by text or index) or a text; "click" clicks a button.</summary>
     public static bool SetValue(Control parent, string controlName, string value)
     {
       Control[] found = parent.Controls.Find(controlName, true);
       if (found.Length == 0) return false;
       Control control = found[0];
-      if (control is CheckBox) ((CheckBox) control).Checked = bool.Parse(value);
+      if (control is Button && value == "click")
+        typeof (Button).GetMethod("OnClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(control, new object[] { EventArgs.Empty });
+      else if (control is CheckBox) ((CheckBox) control).Checked = bool.Parse(value);
       else if (control is ComboBox && ((ComboBox) control).DropDownStyle == ComboBoxStyle.DropDownList)
       {
         var combo = (ComboBox) control;
