@@ -28,14 +28,19 @@ namespace SydeLor.Tests
 			foreach (string directory in Directory.GetDirectories(from)) Copy(directory, Path.Combine(to, Path.GetFileName(directory)));
 		}
 
-		/// <summary>Runs "mono Host.exe --settings S --batch solution args" and returns what it printed.</summary>
-		public string Run(params string[] args) {
+		/// <summary>Starts "mono Host.exe --settings S --batch solution args"; its output and log can be read.</summary>
+		public Process Start(params string[] args) {
 			string host = Path.Combine(Bin, "Host.exe");
 			var start = new ProcessStartInfo("mono", string.Format("\"{0}\" --settings \"{1}\" --batch \"{2}\" {3}", host, Settings, Solution, string.Join(" ", args))) {
 				UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
 			};
 			foreach (var variable in Environment) start.EnvironmentVariables[variable.Key] = variable.Value;
-			using (Process process = Process.Start(start)) {
+			return Process.Start(start);
+		}
+
+		/// <summary>Runs the host with the arguments and returns what it printed.</summary>
+		public string Run(params string[] args) {
+			using (Process process = Start(args)) {
 				string output = process.StandardOutput.ReadToEnd();
 				process.StandardError.ReadToEnd();
 				process.WaitForExit();
