@@ -95,8 +95,7 @@ public static class Program
       case "run":
         if (arguments.Count < (arguments[1] == "run" ? 4 : 3)) { Console.Error.WriteLine(Usage); return 2; }
         var control = Position.Open(solution, arguments[2]);
-        var bulbs = BulbRunner.ContextActions(container, solution, control);
-        bulbs.AddRange(DaemonRunner.QuickFixes(container, solution, DocumentManager.GetInstance(solution).GetProjectFile(control.Document), control.CaretModel.Offset));
+        var bulbs = BulbRunner.Bulbs(container, solution, control);
         if (arguments[1] == "bulbs")
         {
           foreach (var bulb in bulbs) Console.WriteLine("[bulb] {0}", bulb.Text);

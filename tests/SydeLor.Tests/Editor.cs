@@ -32,9 +32,7 @@ namespace SydeLor.Tests
 
 		public List<IBulbItem> Bulbs(string position, out ITextControl control) {
 			control = Position.Open(Solution, position);
-			List<IBulbItem> bulbs = BulbRunner.ContextActions(container, Solution, control);
-			bulbs.AddRange(DaemonRunner.QuickFixes(container, Solution, DocumentManager.GetInstance(Solution).GetProjectFile(control.Document), control.CaretModel.Offset));
-			return bulbs;
+			return BulbRunner.Bulbs(container, Solution, control);
 		}
 
 		/// <summary>The file's highlightings as the host program's daemon command prints them.</summary>

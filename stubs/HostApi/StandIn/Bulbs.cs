@@ -56,6 +56,14 @@ namespace StandIn
 
   public static class BulbRunner
   {
+    /// <summary>What the host's bulb offers there: the context actions' items, then the quick fixes of the highlightings at the caret.</summary>
+    public static List<IBulbItem> Bulbs(Container container, ISolution solution, ITextControl textControl)
+    {
+      List<IBulbItem> bulbs = ContextActions(container, solution, textControl);
+      bulbs.AddRange(DaemonRunner.QuickFixes(container, solution, DocumentManager.GetInstance(solution).GetProjectFile(textControl.Document), textControl.CaretModel.Offset));
+      return bulbs;
+    }
+
     /// <summary>The context actions' items offered at the text control's caret or selection, by their texts.</summary>
     public static List<IBulbItem> ContextActions(Container container, ISolution solution, ITextControl textControl)
     {

@@ -171,53 +171,17 @@ namespace StandIn.Roslyn
       return file;
     }
 
-    private static void Fill(CodeFile file, SyntaxNode root)
+    private static readonly TreeBuilder Builder = new TreeBuilder(Create, Directive,
+      // A member access's name: its identifier goes straight under the reference expression.
+      (parent, syntax, node) => parent is CsReferenceExpression && syntax is MemberAccessExpressionSyntax && node == ((MemberAccessExpressionSyntax) syntax).Name);
+
+    private static void Fill(CodeFile file, SyntaxNode root) { Builder.Fill(file, root); }
+
+    private static TokenElement Directive(SyntaxTrivia trivia)
     {
-      file.Offset = 0;
-      file.Length = file.Text.Length;
-      file.NodesBySyntax[root] = file;
-      var emitted = new HashSet<int>();
-      AddChildren(file, file, root, emitted);
-      LinkRegions(file);
-    }
-
-    private static void AddChildren(CodeFile file, TreeElement parent, SyntaxNode syntax, HashSet<int> emitted)
-    {
-      foreach (SyntaxNodeOrToken child in syntax.ChildNodesAndTokens())
-      {
-        SyntaxToken first = child.IsToken ? child.AsToken() : child.AsNode().GetFirstToken(true);
-        foreach (SyntaxTrivia trivia in first.LeadingTrivia)
-          if ((trivia.IsKind(SyntaxKind.RegionDirectiveTrivia) || trivia.IsKind(SyntaxKind.EndRegionDirectiveTrivia)) && emitted.Add(trivia.SpanStart))
-          {
-            TokenElement directive = trivia.IsKind(SyntaxKind.RegionDirectiveTrivia)
-              ? new CsRegion { RegionText = ((RegionDirectiveTriviaSyntax) trivia.GetStructure()).EndOfDirectiveToken.LeadingTrivia.ToString().Trim() }
-              : (TokenElement) new CodeEndRegion();
-            directive.Offset = trivia.Span.Start;
-            directive.Length = trivia.Span.Length;
-            parent.AddChild(directive);
-          }
-
-        if (child.IsToken)
-        {
-          SyntaxToken token = child.AsToken();
-          if (token.Span.Length > 0) parent.AddChild(new TokenElement { Offset = token.SpanStart, Length = token.Span.Length });
-          continue;
-        }
-
-        SyntaxNode node = child.AsNode();
-        if (parent is CsReferenceExpression && syntax is MemberAccessExpressionSyntax && node == ((MemberAccessExpressionSyntax) syntax).Name)
-        {
-          AddChildren(file, parent, node, emitted);
-          continue;
-        }
-        CodeNode element = Create(node);
-        element.SyntaxNode = node;
-        element.Offset = node.SpanStart;
-        element.Length = node.Span.Length;
-        file.NodesBySyntax[node] = element;
-        parent.AddChild(element);
-        AddChildren(file, element, node, emitted);
-      }
+      if (trivia.IsKind(SyntaxKind.RegionDirectiveTrivia))
+        return new CsRegion { RegionText = ((RegionDirectiveTriviaSyntax) trivia.GetStructure()).EndOfDirectiveToken.LeadingTrivia.ToString().Trim() };
+      return trivia.IsKind(SyntaxKind.EndRegionDirectiveTrivia) ? new CodeEndRegion() : null;
     }
 
     private static readonly SyntaxKind[] Relational = { SyntaxKind.LessThanExpression, SyntaxKind.GreaterThanExpression, SyntaxKind.LessThanOrEqualExpression, SyntaxKind.GreaterThanOrEqualExpression };
@@ -247,17 +211,6 @@ namespace StandIn.Roslyn
       if (node is SwitchLabelSyntax) return new CsSwitchLabel();
       if (node is AttributeSyntax) return new CodeAttribute();
       return new CodeNode();
-    }
-
-    /// <summary>Pairs each #region with its #endregion, in text order.</summary>
-    public static void LinkRegions(TreeElement root)
-    {
-      var open = new Stack<CodeRegion>();
-      foreach (TreeElement node in root.Descendants().OrderBy(n => n.Offset))
-      {
-        if (node is CodeRegion) open.Push((CodeRegion) node);
-        else if (node is CodeEndRegion && open.Count > 0) open.Pop().EndRegion = node;
-      }
     }
 
     /// <summary>The text that stands for a factory argument: an element's text, a declared element's qualified name.</summary>

@@ -20,7 +20,6 @@ namespace StandIn.Roslyn
   /// <summary>A code file's tree: the Roslyn tree it was built from, and its nodes by syntax.</summary>
   public abstract class CodeFile : FileElement
   {
-    public readonly Dictionary<SyntaxNode, TreeElement> NodesBySyntax = new Dictionary<SyntaxNode, TreeElement>();
     public SyntaxTree Tree { get; set; }
 
     /// <summary>The semantic model of the tree in its project's compilation (null for a detached tree).</summary>

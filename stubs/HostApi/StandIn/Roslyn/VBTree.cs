@@ -137,52 +137,21 @@ namespace StandIn.Roslyn
       return file;
     }
 
-    private static void Fill(CodeFile file, SyntaxNode root)
-    {
-      file.Offset = 0;
-      file.Length = file.Text.Length;
-      file.NodesBySyntax[root] = file;
-      AddChildren(file, file, root, new HashSet<int>());
-      CsConverter.LinkRegions(file);
-    }
+    private static readonly TreeBuilder Builder = new TreeBuilder(Create, Directive, (parent, syntax, node) => false);
 
-    private static void AddChildren(CodeFile file, TreeElement parent, SyntaxNode syntax, HashSet<int> emitted)
+    private static void Fill(CodeFile file, SyntaxNode root) { Builder.Fill(file, root); }
+
+    /// <summary>#Region "name" keeps its quoted name as a child token (RegionName).</summary>
+    private static TokenElement Directive(SyntaxTrivia trivia)
     {
-      foreach (SyntaxNodeOrToken child in syntax.ChildNodesAndTokens())
+      if (trivia.IsKind(SyntaxKind.RegionDirectiveTrivia))
       {
-        SyntaxToken first = child.IsToken ? child.AsToken() : child.AsNode().GetFirstToken(true);
-        foreach (SyntaxTrivia trivia in first.LeadingTrivia)
-          if ((trivia.IsKind(SyntaxKind.RegionDirectiveTrivia) || trivia.IsKind(SyntaxKind.EndRegionDirectiveTrivia)) && emitted.Add(trivia.SpanStart))
-          {
-            TokenElement directive;
-            if (trivia.IsKind(SyntaxKind.RegionDirectiveTrivia))
-            {
-              SyntaxToken name = ((RegionDirectiveTriviaSyntax) trivia.GetStructure()).Name;
-              directive = new VbRegion { RegionText = name.ValueText };
-              directive.AddChild(new TokenElement { Offset = name.SpanStart, Length = name.Span.Length });
-            }
-            else directive = new CodeEndRegion();
-            directive.Offset = trivia.Span.Start;
-            directive.Length = trivia.Span.Length;
-            parent.AddChild(directive);
-          }
-
-        if (child.IsToken)
-        {
-          SyntaxToken token = child.AsToken();
-          if (token.Span.Length > 0) parent.AddChild(new TokenElement { Offset = token.SpanStart, Length = token.Span.Length });
-          continue;
-        }
-
-        SyntaxNode node = child.AsNode();
-        CodeNode element = Create(node);
-        element.SyntaxNode = node;
-        element.Offset = node.SpanStart;
-        element.Length = node.Span.Length;
-        file.NodesBySyntax[node] = element;
-        parent.AddChild(element);
-        AddChildren(file, element, node, emitted);
+        SyntaxToken name = ((RegionDirectiveTriviaSyntax) trivia.GetStructure()).Name;
+        var region = new VbRegion { RegionText = name.ValueText };
+        region.AddChild(new TokenElement { Offset = name.SpanStart, Length = name.Span.Length });
+        return region;
       }
+      return trivia.IsKind(SyntaxKind.EndRegionDirectiveTrivia) ? new CodeEndRegion() : null;
     }
 
     private static CodeNode Create(SyntaxNode node)
