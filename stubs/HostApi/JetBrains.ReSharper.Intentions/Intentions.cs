@@ -72,20 +72,27 @@ namespace JetBrains.ReSharper.Intentions.Legacy
 
     protected virtual object[] ExecuteInternalPostPSITransaction(params object[] data) { return data; }
   }
-}
 
-namespace JetBrains.ReSharper.Intentions.CSharp.ContextActions.Util
-{
-  public abstract class OneItemContextActionBase : Legacy.ContextActionBase, IBulbItem
+  /// <summary>A context action that is its own single bulb item, with the data provider of its language (the one-item bases of each host version).</summary>
+  public abstract class OneItemContextActionBase<TProvider> : ContextActionBase, IBulbItem where TProvider : class, IContextActionDataProvider
   {
-    protected OneItemContextActionBase(ICSharpContextActionDataProvider provider) : base(provider) { }
+    protected OneItemContextActionBase(IContextActionDataProvider provider) : base(provider) { }
 
-    protected ICSharpContextActionDataProvider Provider { get { return (ICSharpContextActionDataProvider) myProvider; } }
+    protected TProvider Provider { get { return (TProvider) myProvider; } }
     public abstract string Text { get; }
     public override IBulbItem[] Items { get { return new IBulbItem[] { this }; } }
     public void Execute(ISolution solution, ITextControl textControl) { Execute(solution, textControl, Text); }
     protected override void ExecuteInternal(params object[] data) { ExecuteInternal(); }
     protected abstract void ExecuteInternal();
+  }
+}
+
+namespace JetBrains.ReSharper.Intentions.CSharp.ContextActions.Util
+{
+  public abstract class OneItemContextActionBase : Legacy.OneItemContextActionBase<ICSharpContextActionDataProvider>
+  {
+    protected OneItemContextActionBase(ICSharpContextActionDataProvider provider) : base(provider) { }
+
     protected T GetSelectedElement<T>(bool allowEmptySelection) where T : class, IElement { return Provider.GetSelectedElement<T>(allowEmptySelection, true); }
   }
 }
@@ -149,15 +156,10 @@ namespace JetBrains.ReSharper.Daemon.CSharp.ContextActions.Util
     protected ICSharpContextActionDataProvider Provider { get { return (ICSharpContextActionDataProvider) myProvider; } }
   }
 
-  public abstract class OneItemContextActionBase : CSharpContextActionBase, IBulbItem
+  public abstract class OneItemContextActionBase : Intentions.Legacy.OneItemContextActionBase<ICSharpContextActionDataProvider>
   {
-    protected OneItemContextActionBase(ISolution solution, ITextControl textControl) : base(solution, textControl) { }
-
-    public abstract string Text { get; }
-    public override IBulbItem[] Items { get { return new IBulbItem[] { this }; } }
-    public void Execute(ISolution solution, ITextControl textControl) { Execute(solution, textControl, Text); }
-    protected override void ExecuteInternal(params object[] data) { ExecuteInternal(); }
-    protected abstract void ExecuteInternal();
+    protected OneItemContextActionBase(ISolution solution, ITextControl textControl)
+      : base(ContextActionDataProviders.Create(solution, textControl)) { }
   }
 }
 
@@ -174,14 +176,9 @@ namespace JetBrains.ReSharper.Daemon.VB.ContextActions.Util
     protected IVBContextActionDataProvider Provider { get { return (IVBContextActionDataProvider) myProvider; } }
   }
 
-  public abstract class OneItemContextActionBase : VBContextActionBase, IBulbItem
+  public abstract class OneItemContextActionBase : Intentions.Legacy.OneItemContextActionBase<IVBContextActionDataProvider>
   {
-    protected OneItemContextActionBase(ISolution solution, ITextControl textControl) : base(solution, textControl) { }
-
-    public abstract string Text { get; }
-    public override IBulbItem[] Items { get { return new IBulbItem[] { this }; } }
-    public void Execute(ISolution solution, ITextControl textControl) { Execute(solution, textControl, Text); }
-    protected override void ExecuteInternal(params object[] data) { ExecuteInternal(); }
-    protected abstract void ExecuteInternal();
+    protected OneItemContextActionBase(ISolution solution, ITextControl textControl)
+      : base(ContextActionDataProviders.Create(solution, textControl)) { }
   }
 }
