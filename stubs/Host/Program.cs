@@ -14,8 +14,9 @@ public static class Program
 {
   private const string Usage =
     "usage: mono Host.exe [--settings DIR] [--batch] <solution or folder> <command> [arguments]\n" +
-    "  options [--set control=value ...] [--click button [--dialog control=value|button ...]]   the options dialog with the\n" +
-    "      plug-in's pages; a dialog a click opens is printed, given the --dialog values and closed by the --dialog button\n" +
+    "  options [--set [page title/]control=value ...] [--click button [--dialog control=value|button ...]]   the options dialog\n" +
+    "      with the plug-in's pages; OK saves the pages set; a dialog a click opens is printed, given the --dialog values and\n" +
+    "      closed by the --dialog button\n" +
     "  daemon <file>                                     the file's highlightings: line:col-line:col severity id tooltip\n" +
     "  bulbs <file>:<line>:<col>[-<line>:<col>]          the context actions (and quick fixes) offered there\n" +
     "  run <file>:<line>:<col>[-<line>:<col>] <text>     execute the one with that text; print the changed files\n" +

@@ -39,9 +39,6 @@ namespace SydeLor.RGreatEx.Components
     {
       try
       {
-        // The list is downloaded even when the start-up check is off, so GetLastVersion has data
-        // for later callers.
-        LoadData();
         if (LocalizationOptions.Instance.CheckNewVersionOnStartUp)
         {
           if (IsNewVersionAvailable())
@@ -110,6 +107,7 @@ namespace SydeLor.RGreatEx.Components
 
     public bool IsNewVersionAvailable()
     {
+      LoadData();
       var lastVerison = GetLastVersion();
       var currentVersion = GetCurrentVersion();
       if (!ReferenceEquals(currentVersion, NULL_VERSION) && lastVerison.Version > currentVersion.Version)

@@ -100,6 +100,11 @@ namespace SydeLor.RGreatEx.Resources
 
     public virtual ICollection<string> GetSuggestions(string value)
     {
+      return GetSuggestionsFromWords(value);
+    }
+
+    private static ICollection<string> GetSuggestionsFromWords(string value)
+    {
       // Null or empty text yields words of "String.Empty" rather than an empty list, so a name can
       // still be proposed.
       if (string.IsNullOrEmpty(value))
@@ -191,7 +196,7 @@ namespace SydeLor.RGreatEx.Resources
       if (stringLiteral == null)
         throw new ArgumentNullException("stringLiteral");
 
-      return GetSuggestions(PsiService.GetInstance(stringLiteral).GetValueSafety(stringLiteral));
+      return GetSuggestionsFromWords(PsiService.GetInstance(stringLiteral).GetValueSafety(stringLiteral));
     }
 
     private static string Normalize(string value)

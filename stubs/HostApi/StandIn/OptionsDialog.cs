@@ -16,6 +16,7 @@ namespace StandIn
   {
     private readonly List<KeyValuePair<OptionsPageAttribute, IOptionsPage>> pages = new List<KeyValuePair<OptionsPageAttribute, IOptionsPage>>();
     private readonly Dictionary<IOptionsPage, Control> controls = new Dictionary<IOptionsPage, Control>();
+    private readonly List<IOptionsPage> opened = new List<IOptionsPage>();
     private readonly TreeView tree = new TreeView { Dock = DockStyle.Left, Width = 200, HideSelection = false };
     private readonly Panel pagePanel = new Panel { Dock = DockStyle.Fill, AutoScroll = true };
 
@@ -73,15 +74,21 @@ namespace StandIn
       Control control = controls[page];
       control.Dock = DockStyle.Fill;
       pagePanel.Controls.Add(control);
+      Open(page);
       page.OnActivated(true);
     }
 
-    /// <summary>Validates every page, then lets each save its values; false when a page refuses.</summary>
+    /// <summary>Validates the pages the user opened, then lets each save its values; false when a page refuses.</summary>
     public bool PressOk()
     {
-      if (pages.Any(p => !p.Value.ValidatePage())) return false;
-      foreach (var pair in pages) pair.Value.OnOk();
+      if (opened.Any(p => !p.ValidatePage())) return false;
+      foreach (IOptionsPage page in opened) page.OnOk();
       return true;
+    }
+
+    private void Open(IOptionsPage page)
+    {
+      if (!opened.Contains(page)) opened.Add(page);
     }
 
     /// <summary>Prints each page, its title and its controls with their values.</summary>
@@ -98,16 +105,25 @@ namespace StandIn
     /// <summary>Clicks a button of a page by its name.</summary>
     public bool Click(string buttonName)
     {
-      Button button = pages.Select(pair => controls[pair.Value].Controls.Find(buttonName, true).OfType<Button>().FirstOrDefault()).FirstOrDefault(b => b != null);
-      if (button == null) return false;
-      button.PerformClick();
+      IOptionsPage page = pages.Select(pair => pair.Value).FirstOrDefault(p => controls[p].Controls.Find(buttonName, true).OfType<Button>().Any());
+      if (page == null) return false;
+      Open(page);
+      controls[page].Controls.Find(buttonName, true).OfType<Button>().First().PerformClick();
       return true;
     }
 
-    /// <summary>Sets a control of a page by its name: a check box's state, a combo box's item or a text.</summary>
+    /// <summary>
+    /// Sets a control of a page by its name ("page title/name" picks the page): a check box's state, a combo box's item
+    /// or a text.
+    /// </summary>
     public bool SetValue(string controlName, string value)
     {
-      return pages.Any(pair => WindowUtil.SetValue(controls[pair.Value], controlName, value));
+      int slash = controlName.LastIndexOf('/');
+      string title = slash < 0 ? null : controlName.Substring(0, slash);
+      var pair = pages.FirstOrDefault(p => (title == null || p.Key.Title == title) && WindowUtil.SetValue(controls[p.Value], controlName.Substring(slash + 1), value));
+      if (pair.Value == null) return false;
+      Open(pair.Value);
+      return true;
     }
   }
 }

@@ -227,8 +227,8 @@ namespace SydeLor.RGreatEx.UI.Options
 
       // Check boxes are loaded from the stored options here and written back only in PressOk, so
       // Cancel leaves the options unchanged.
-      this.chkCheckNewVersion.Checked = SydeLor.RGreatEx.Options.PluginOptions.Instance.CheckNewVersionOnStartUp;
-      this.chkSaveWindowsSize.Checked = SydeLor.RGreatEx.Options.PluginOptions.Instance.SaveWindowsSize;
+      this.chkCheckNewVersion.Checked = SydeLor.RGreatEx.Options.LocalizationOptions.Instance.CheckNewVersionOnStartUp;
+      this.chkSaveWindowsSize.Checked = SydeLor.RGreatEx.Options.LocalizationOptions.Instance.SaveWindowsSize;
       #endregion
     }
 
@@ -240,8 +240,8 @@ namespace SydeLor.RGreatEx.UI.Options
     protected override bool PressOk()
     {
       // Options change only when the dialog is accepted; returning true lets it close.
-      SydeLor.RGreatEx.Options.PluginOptions.Instance.CheckNewVersionOnStartUp = this.chkCheckNewVersion.Checked;
-      SydeLor.RGreatEx.Options.PluginOptions.Instance.SaveWindowsSize = this.chkSaveWindowsSize.Checked;
+      SydeLor.RGreatEx.Options.LocalizationOptions.Instance.CheckNewVersionOnStartUp = this.chkCheckNewVersion.Checked;
+      SydeLor.RGreatEx.Options.LocalizationOptions.Instance.SaveWindowsSize = this.chkSaveWindowsSize.Checked;
       return true;
     }
 

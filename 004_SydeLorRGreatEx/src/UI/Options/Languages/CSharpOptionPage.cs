@@ -69,6 +69,8 @@ namespace SydeLor.RGreatEx.UI.Options.Languages
       CSharpOptions.Instance.SuppressUseResourceWarning = chkSuppressUseResourceWarning.Checked;
       CSharpOptions.Instance.SuppressUseResourceWarningFor =
         ((ComboBoxItem<StringKind>) cmbSuppressUseResourceWarning.SelectedItem).Value;
+      CSharpOptions.Instance.SuggestionsKind = ((ComboBoxItem<SuggestionsKind>) cmbSuggestions.SelectedItem).Value;
+      CSharpOptions.Instance.SuggestionUserTemplate = txtUserTemplate.Text;
       // Warnings already shown would keep the old suppression until highlightings are refreshed.
       RefreshHighlightings();
       return base.PressOk();

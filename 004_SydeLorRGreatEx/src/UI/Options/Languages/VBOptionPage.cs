@@ -75,9 +75,10 @@ namespace SydeLor.RGreatEx.UI.Options.Languages
             this.txtUserTemplate.Text = VBOptions.Instance.SuggestionUserTemplate;
         }
 
-        // No value from the page is written back here, so only the base class's handling applies.
         protected override bool PressOk()
         {
+            VBOptions.Instance.SuggestionsKind = ((ComboBoxItem<SuggestionsKind>)this.cmbSuggestions.SelectedItem).Value;
+            VBOptions.Instance.SuggestionUserTemplate = this.txtUserTemplate.Text;
             return base.PressOk();
         }
 
