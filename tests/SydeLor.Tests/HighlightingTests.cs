@@ -31,6 +31,10 @@ namespace SydeLor.Tests
 		[Fact]
 		public void FlaggingFollowsTheNonLocalizableListRegionsStringKindsAndFileMasks() {
 			using (var editor = new Editor()) {
+				// The default masks (*.Designer, *.Generated) leave the generated classes alone.
+				Assert.Empty(editor.Highlightings("CsApp/Properties/Resources.Designer.cs"));
+				Assert.Empty(editor.Highlightings("VbApp/Strings.Designer.vb"));
+
 				editor.RunBehindLicenceCheck(Program + ":24:52", "Mark as 'ArgumentException(message)'.", "SydeLor.RGreatEx.QuickFixes.MarkAsNonLocalizableFix");
 				Assert.DoesNotContain(editor.Highlightings(Program), h => h.StartsWith("24:45-"));
 
@@ -69,7 +73,9 @@ namespace SydeLor.Tests
 		public void WebSiteLookupsAreResolvedOrReported() {
 			using (var editor = new Editor()) {
 				string[] found = editor.Highlightings("WebSite/Default.aspx.cs");
+				// Title is in Site.resx but not in Site.de.resx.
 				Assert.Contains("8:33-8:73 HINT UseMoreSafetyResourceAccessor Use safe resource accessor", found);
+				Assert.DoesNotContain("8:65-8:72 INFO CannotResolveResource Cannot resolve the resource field for string literal", found);
 				Assert.Contains("9:67-9:76 INFO CannotResolveResource Cannot resolve the resource field for string literal", found);
 				Assert.Contains("10:59-10:66 INFO CannotResolveResource Cannot resolve the resource field for string literal", found);
 			}

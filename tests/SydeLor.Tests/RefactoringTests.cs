@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using JetBrains.Application;
 using StandIn;
 using Xunit;
 
@@ -23,6 +24,27 @@ namespace SydeLor.Tests
 				Assert.Equal("Console.WriteLine(CsApp.Properties.Resources.TempPath);", editor.Line(Program, 28));
 				Assert.Contains("<data name=\"TempPath\" xml:space=\"preserve\">", editor.Read("CsApp/Properties/Resources.resx"));
 				Assert.Contains("internal static string TempPath", editor.Read("CsApp/Properties/Resources.Designer.cs"));
+			}
+		}
+
+		[Fact]
+		public void MoveStringWithIgnoredStringsShownFindsTheSameStrings() {
+			using (var editor = new Editor()) {
+				GlobalSettingsTable.Instance.SetBoolean("SydeLor.RGreatEx.UI.Refactoring.MoveStringToResource.FromEditor.ApplySearchSetting", false);
+				editor.Action(MoveAction, Program + ":16:30", "cmbResourceKey=TempPath");
+				Assert.Equal("Console.WriteLine(CsApp.Properties.Resources.TempPath);", editor.Line(Program, 28));
+			}
+		}
+
+		[Fact]
+		public void ResxOfThePlugInsOwnToolIsReadAndTakesStrings() {
+			using (var editor = new Editor()) {
+				ProjectFile resources = editor.Solution.AllFiles.Single(f => f.Name == "Resources.resx");
+				resources.CustomTool = "SharedSafeResx";
+				CustomTools.Run(resources);
+				Assert.Contains("12:31-12:45 HINT UseResourceInsteadOfString Use resource instead of string...", editor.Highlightings(Program));
+				editor.Action(MoveAction, Program + ":16:30", "cmbResourceKey=TempPath");
+				Assert.Equal("string path = CsApp.Properties.Resources.TempPath;", editor.Line(Program, 16));
 			}
 		}
 

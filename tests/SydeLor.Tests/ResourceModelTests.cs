@@ -91,7 +91,7 @@ namespace SydeLor.Tests
 			using (var test = CultureSolution()) {
 				ResourceProvider provider;
 				ResourceFile strings = Resource(test.Open(), "Strings.resx", out provider);
-				ResourceCodeProvider codeProvider = provider.CodeProviders.OfType<ResxStronglyTypedCodeProvider>().Single();
+				ResourceCodeProvider codeProvider = provider.CodeProviders.OfType<ResxStronglyTypedCodeProvider>().Single(p => p.GetType() == typeof(ResxStronglyTypedCodeProvider));
 				Assert.True(codeProvider.Supported(strings));
 				Assert.Null(codeProvider.VerifyResourceName("ResourceManager"));
 				Assert.Null(codeProvider.VerifyResourceName("culture"));

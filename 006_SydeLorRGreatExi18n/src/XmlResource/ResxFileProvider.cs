@@ -33,9 +33,10 @@ namespace SydeLor.RGreatEx.i18n.XmlResource {
       : base(project) {
       if (project == null)
         throw new ArgumentNullException("project");
-      // Registration order sets the lookup priority: the strongly typed provider is asked before
+      // Registration order sets the lookup priority: the strongly typed providers are asked before
       // the plain resx provider.
       AddCodeProvider(new ResxStronglyTypedCodeProvider(this));
+      AddCodeProvider(new SafeResx.SafeResxResourceCodeProvider(this));
       AddCodeProvider(new ResxCodeProvider(this));
     }
 

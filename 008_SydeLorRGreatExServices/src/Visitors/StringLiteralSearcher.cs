@@ -93,12 +93,10 @@ namespace SydeLor.RGreatEx.Services.Visitors
             if (progressIndicator == null)
                 throw new ArgumentNullException(nameof(progressIndicator));
 
-            // The value searched for is the literal's text as written, quotes and escapes
-            // included, while candidates are compared by their evaluated value. So a search by
-            // expression may match nothing unless the service's value and text agree.
+            // The value searched for is the literal's value, as candidates are compared by theirs.
             return excludeLiteral == null
                        ? FindSame(null, null, scope, progressIndicator)
-                       : FindSame(excludeLiteral.GetText(),
+                       : FindSame(PsiService.GetInstance(excludeLiteral).GetValueSafety(excludeLiteral),
                                   excludeLiteral, scope, progressIndicator);
         }
 

@@ -100,7 +100,9 @@ namespace StandIn
         {
           page.UI.Dock = DockStyle.Fill;
           form.Controls.Add(page.UI);
-          if (!page.Initialize(indicator) || !page.ConfirmBeforeShow()) return false;
+          if (!page.Initialize(indicator)) return false;
+          // A page that declines to be shown is skipped: the wizard finishes with what the pages before it committed.
+          if (!page.ConfirmBeforeShow()) break;
           if (PageInitialized != null) PageInitialized(page.UI);
           page.RefreshContents(indicator);
           foreach (var value in Values)

@@ -16,18 +16,18 @@ namespace SydeLor.RGreatEx.Options.Languages
     public class CommonOptions : OptionsBase
     {
         /// <summary>
-        /// Default region names, one per line, joined with CRLF so the getter can split them on
-        /// Environment.NewLine.
+        /// Default region names, one per line, joined with Environment.NewLine so the getter can
+        /// split them on it.
         /// </summary>
-        private const string Regions =
-            "Don't localize\r\n" +
-            "Designer generated code\r\n" +
-            "Component Designer generated code\r\n" +
-            "Windows Form Designer generated code\r\n" +
+        private static readonly string Regions =
+            "Don't localize" + Environment.NewLine +
+            "Designer generated code" + Environment.NewLine +
+            "Component Designer generated code" + Environment.NewLine +
+            "Windows Form Designer generated code" + Environment.NewLine +
             "Web Form Designer generated code";
 
-        private const string fileMasks =
-            "*.Designer\r\n" +
+        private static readonly string fileMasks =
+            "*.Designer" + Environment.NewLine +
             "*.Generated";
 
         internal const string ID = "SydeLor.RGreatEx.Options.Languages.AllLanguagesOptions";

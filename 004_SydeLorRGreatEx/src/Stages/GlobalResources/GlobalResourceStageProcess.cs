@@ -122,15 +122,14 @@ namespace SydeLor.RGreatEx.Stages.GlobalResources
                     // An unknown class name is reported on the className argument.
                     if (globalResources.ContainsKey(className))
                     {
-                        // Only the first file registered under the class is examined. A found key
-                        // suggests the safer accessor, and a missing key is reported on
-                        // resourceKey.
+                        // A key found in a file of the class suggests the safer accessor; a key
+                        // that no file of the class has is reported on resourceKey.
                         foreach (ResourceFile file in globalResources[className])
                         {
                             if (file.AllKeys.ContainsKey(resourceKey))
                                 return new UseMoreSafetyResourceAccessor(argumentsOwner, null, file, resourceKey);
-                            return new CannotResolveResource(resourceKeyArgument);
                         }
+                        return new CannotResolveResource(resourceKeyArgument);
                     }
                     else
                         return new CannotResolveResource(classNameArgument);
