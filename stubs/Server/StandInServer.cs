@@ -90,7 +90,7 @@ public sealed class StandInServer : IDisposable
         string[] pair = (HttpUtility.ParseQueryString(url.Query)["langpair"] ?? "|").Split('|');
         string text = HttpUtility.ParseQueryString(Encoding.UTF8.GetString(body), Encoding.UTF8)["text"] ?? string.Empty;
         answer = Encoding.UTF8.GetBytes("<html><body><form action=\"/translate_t\"></form><div id=result_box dir=\"ltr\">" +
-                                        HttpUtility.HtmlEncode(Translate(text, pair[0], pair[1])).Replace("\n", "<br>") + "</div></body></html>");
+                                        Translate(text, pair[0], pair[1]).Replace("<", "&lt;").Replace(">", "&gt;").Replace("\n", "<br>") + "</div></body></html>");
         type = "text/html; charset=utf-8";
       }
       else

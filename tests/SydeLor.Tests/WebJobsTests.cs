@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using JetBrains.Application;
 using StandIn;
 using Xunit;
@@ -31,10 +32,14 @@ namespace SydeLor.Tests
 				UseProxy(server);
 				WorkflowRunner.PageInitialized = page => page.Enabled = true;
 				try {
-					// ResourceNotTranslated on the default file: "Good bye" is translated into German.
+					// ResourceNotTranslated on the default file: "Press any key" is translated into German, its letters kept.
+					ProjectFile resources = editor.Solution.AllFiles.Single(f => f.Name == "Resources.resx");
+					File.WriteAllText(resources.Location.FullPath, editor.Read("CsApp/Properties/Resources.resx").Replace("</root>",
+						"  <data name=\"PressKey\" xml:space=\"preserve\"><value>Press any key</value></data>\n</root>"));
+					Host.Documents(editor.Solution).Reload(resources);
 					editor.SetPageValues("cmbLanguageFrom=English", "cmbLanguageTo=German", "btnTranslate=click");
-					editor.RunBehindLicenceCheck("CsApp/Properties/Resources.resx:19:15", "Translate into German");
-					Assert.Contains("<value>Auf Wiedersehen</value>", editor.Read("CsApp/Properties/Resources.de.resx"));
+					editor.RunBehindLicenceCheck("CsApp/Properties/Resources.resx:25:15", "Translate into German");
+					Assert.Contains("<value>Drücken beliebige Taste</value>", editor.Read("CsApp/Properties/Resources.de.resx"));
 
 					// ResourceNotDeclared on the culture file: the entry is copied into the default file as it is.
 					editor.SetPageValues();
