@@ -105,10 +105,11 @@ namespace StandIn
     /// <summary>Clicks a button of a page by its name.</summary>
     public bool Click(string buttonName)
     {
-      IOptionsPage page = pages.Select(pair => pair.Value).FirstOrDefault(p => controls[p].Controls.Find(buttonName, true).OfType<Button>().Any());
-      if (page == null) return false;
-      Open(page);
-      controls[page].Controls.Find(buttonName, true).OfType<Button>().First().PerformClick();
+      var found = pages.Select(pair => new { Page = pair.Value, Button = controls[pair.Value].Controls.Find(buttonName, true).OfType<Button>().FirstOrDefault() })
+        .FirstOrDefault(f => f.Button != null);
+      if (found == null) return false;
+      Open(found.Page);
+      found.Button.PerformClick();
       return true;
     }
 
