@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using StandIn;
 using Xunit;
 
 namespace SydeLor.Tests
@@ -53,7 +52,7 @@ namespace SydeLor.Tests
 
 		[Fact]
 		public void RGreatExPageStopsTheStartUpCheckAndTheSavedWindowSizes() {
-			using (var server = new StandInServer(0, Path.Combine(HostRun.Bin, "versions.xml"), Path.Combine(HostRun.Bin, "glossary.txt")))
+			using (var server = WebJobsTests.Server(Path.Combine(WebJobsTests.Bin, "versions.xml")))
 			using (var host = new HostRun()) {
 				host.Environment["http_proxy"] = "http://127.0.0.1:" + server.Port + "/";
 				host.Run("options", "--set", "chkCheckNewVersion=False", "--set", "chkSaveWindowsSize=False");

@@ -13,7 +13,7 @@ namespace SydeLor.Tests
 		public readonly string Settings = Path.Combine(Path.GetTempPath(), "settings-" + Guid.NewGuid().ToString("N"));
 		public readonly System.Collections.Generic.Dictionary<string, string> Environment = new System.Collections.Generic.Dictionary<string, string>();
 
-		internal static string Bin { get { return Path.GetDirectoryName(typeof(HostRun).Assembly.Location); } }
+		private static string Bin { get { return Path.GetDirectoryName(typeof(HostRun).Assembly.Location); } }
 
 		public HostRun() {
 			string examples = Bin;

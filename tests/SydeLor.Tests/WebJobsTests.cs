@@ -13,9 +13,9 @@ namespace SydeLor.Tests
 	/// </summary>
 	public class WebJobsTests
 	{
-		private static string Bin { get { return Path.GetDirectoryName(typeof(WebJobsTests).Assembly.Location); } }
+		internal static string Bin { get { return Path.GetDirectoryName(typeof(WebJobsTests).Assembly.Location); } }
 
-		private static StandInServer Server(string versionsFile) {
+		internal static StandInServer Server(string versionsFile) {
 			return new StandInServer(0, versionsFile, Path.Combine(Bin, "glossary.txt"));
 		}
 
