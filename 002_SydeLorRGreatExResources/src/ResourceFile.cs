@@ -201,6 +201,7 @@ namespace SydeLor.RGreatEx.Resources
       string key;
       lock (SyncObject)
       {
+        Initialize();
         key = GetUniqueResourceKey(delegate(string obj)
         {
           return !allKeys_.ContainsKey(obj);
@@ -222,13 +223,15 @@ namespace SydeLor.RGreatEx.Resources
     }
 
     /// <summary>
-    /// Reads the cache without Initialize, so it is empty until some other access has loaded the
-    /// file.
+    /// Reads the cache, loading the file first if needed.
     /// </summary>
     public ICollection<string> FindStringKeys(string value)
     {
       lock (SyncObject)
+      {
+        Initialize();
         return keysByString_[value];
+      }
     }
 
     public virtual string GetText()
