@@ -76,7 +76,7 @@ namespace SydeLor.RGreatEx.Resources
 
         // Smart takes the first item of the unsorted set, so its choice follows set enumeration
         // order.
-        return new Pair<string, HashSet<string>>(allSuggestions.ToArray()[0], sss);
+        return new Pair<string, HashSet<string>>(allSuggestions.Count > 0 ? allSuggestions.ToArray()[0] : sss.ToArray()[0], sss);
       }
       // A null name signals that nothing could be suggested.
       return new Pair<string, HashSet<string>>(null, new HashSet<string>());
