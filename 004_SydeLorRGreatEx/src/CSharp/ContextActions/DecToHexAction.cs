@@ -105,7 +105,14 @@ namespace SydeLor.RGreatEx.CSharp.ContextActions {
 
     private static string ToHex(IFormattable value) {
       // Lowercase hex digits with a 0x prefix, e.g. 255 becomes 0xff.
-      return string.Format("0x{0:x}", value);
+      return string.Format("0x{0:x}", value) + GetSuffix(value);
+    }
+
+    protected static string GetSuffix(object value) {
+      if(value is ulong) return "UL";
+      if(value is long) return "L";
+      if(value is uint) return "U";
+      return string.Empty;
     }
   }
 
@@ -129,7 +136,7 @@ namespace SydeLor.RGreatEx.CSharp.ContextActions {
 
     protected override IExpression CreateExpression(ConstantValue2 constantValue) {
       // The constant value printed as a decimal string, e.g. 0xff becomes 255.
-      return Provider.ElementFactory.CreateExpression(constantValue.Value.ToString());
+      return Provider.ElementFactory.CreateExpression(constantValue.Value.ToString() + GetSuffix(constantValue.Value));
     }
   }
 }
