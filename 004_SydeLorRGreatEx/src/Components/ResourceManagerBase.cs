@@ -367,7 +367,7 @@ namespace SydeLor.RGreatEx.Components
 		{
 			// False when the manager or its project is null, or when it manages this same project,
 			// which keeps an event from being forwarded back to this manager.
-			return Assertion.IsAllNotNull(resourceManager, resourceManager.Project) && !Equals(resourceManager.Project, Project);
+			return resourceManager != null && Assertion.IsAllNotNull(resourceManager, resourceManager.Project) && !Equals(resourceManager.Project, Project);
 		}
 		#endregion
 
