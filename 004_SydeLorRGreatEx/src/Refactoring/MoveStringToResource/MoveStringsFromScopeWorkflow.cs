@@ -95,7 +95,7 @@ namespace SydeLor.RGreatEx.Refactoring.MoveStringToResource
             scope = ProjectFileCollector.GetFiles(context);
             solution_ = context.GetData(DataConstants.SOLUTION);
             invocationLanguage = context.GetData<PsiLanguageType>(DataConstants.PSI_LANGUAGE_TYPE);
-            if (invocationLanguage == null)
+            if (invocationLanguage == null && scope.Count > 0)
                 invocationLanguage = ProjectFileLanguageServiceManager.Instance.GetPsiLanguageType(Project);
             // An empty scope or a missing solution ends with false and shows no message.
             if ((scope.Count > 0) && (Solution != null))
