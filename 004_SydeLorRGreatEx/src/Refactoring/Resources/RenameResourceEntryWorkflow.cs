@@ -36,6 +36,7 @@ public class RenameResourceEntryWorkflow : RefactoringWorkflowBase
 	private PsiLanguageType psiLanguageType;
 	private string resourceKeyToRename;
 	private IElement usagePoint;
+	private DocumentRange usageRange;
 
 	public override string Title
 	{
@@ -141,6 +142,7 @@ public class RenameResourceEntryWorkflow : RefactoringWorkflowBase
 		// The name is read from the page before the task runs, so the background work does not
 		// touch UI state.
 		newResourceName_ = initialPage.NewResourceName;
+		usageRange = PsiUtil.GetRange(usagePoint);
 		return creator.Invoke().ExecuteTask(SR.RenamingResourceProgress,
 			TaskCancelable.Yes,
 			PreExecute);
@@ -236,9 +238,9 @@ public class RenameResourceEntryWorkflow : RefactoringWorkflowBase
 				PsiUtil.CommitAllDocuments();
 			}
 			
-			// The caret goes back to the original usage, which must still be valid after the
-			// documents are committed.
-			DocumentUtil.GoTo(PsiUtil.GetRange(usagePoint));
+			// The caret goes back to the original usage, or to its range recorded before the
+			// rename when the usage node no longer exists after the documents are committed.
+			DocumentUtil.GoTo(usagePoint.IsValid() ? PsiUtil.GetRange(usagePoint) : usageRange);
 
 		}
 		finally
