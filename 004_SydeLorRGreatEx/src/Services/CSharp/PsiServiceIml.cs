@@ -207,7 +207,7 @@ namespace SydeLor.RGreatEx.Services.CSharp
 
     public override IExpression CreateStringLiteral(IPsiModule module, string value)
     {
-      string text = string.Format("\"{0}\"", StringLiteralConverter.EscapeToVerbatim(value));
+      string text = string.Format("\"{0}\"", StringLiteralConverter.EscapeToRegular(value));
       return CreateExpression(module, text);
     }
 
