@@ -149,6 +149,7 @@ namespace JetBrains.ReSharper.Psi
   public interface IProperty : IParametersOwner
   {
     IAccessor Setter { get; }
+    bool IsStatic { get; }
   }
 
   public interface IField : IDeclaredElement, ITypeOwner

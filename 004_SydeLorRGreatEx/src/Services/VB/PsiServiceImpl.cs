@@ -56,8 +56,8 @@ namespace SydeLor.RGreatEx.Services.VB
 
         public override bool IsStaticProperty(IDeclaredElement element)
         {
-            var p = element as IPropertyDeclaration;
-            return p != null && p.IsStatic && this.IsProperty(p.DeclaredElement);
+            var p = element as IProperty;
+            return p != null && p.IsStatic && this.IsProperty(p);
         }
 
         /// <summary>

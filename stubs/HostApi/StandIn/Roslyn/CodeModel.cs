@@ -374,6 +374,7 @@ namespace StandIn.Roslyn
     public PropertyElement(IPropertySymbol symbol, ISolution solution, Compilation compilation) : base(symbol, solution, compilation) { }
     private IPropertySymbol Property { get { return (IPropertySymbol) Symbol; } }
     public IAccessor Setter { get { return Property.SetMethod == null ? null : new AccessorElement(Property.SetMethod, Solution, Compilation); } }
+    public bool IsStatic { get { return Property.IsStatic; } }
     public IType Type { get { return CodeType.Of(Property.Type, Compilation); } }
   }
 
