@@ -141,9 +141,9 @@ namespace SydeLor.RGreatEx.Stages
                     break;
 
                 default:
-                    // Inside an ignore region, a warning survives only if every PublicId and
-                    // configurable-severity id on its type is allowed there.
-                    if (ignoreWarningsRegionsInfo != null && ignoreWarningsRegionsInfo.HighlightWarningsInRange(range.TextRange) && !IsHighlightedInRange(range, error))
+                    // A warning is dropped inside an ignore region, and elsewhere when any PublicId
+                    // or configurable-severity id on its type is turned off there.
+                    if (ignoreWarningsRegionsInfo != null && (!ignoreWarningsRegionsInfo.HighlightWarningsInRange(range.TextRange) || !IsHighlightedInRange(range, error)))
                         return;
 
                     lock (lockObject)
