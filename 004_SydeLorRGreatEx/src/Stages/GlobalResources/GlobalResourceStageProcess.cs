@@ -144,9 +144,9 @@ namespace SydeLor.RGreatEx.Stages.GlobalResources
             if (args.TryGetValue("resourceKey", out resourceKeyArgument))
             {
                 var resourceKey = GetArgumentValue(resourceKeyArgument);
-                // resourceKey can be null here when the value cannot be computed, which differs
-                // from the global check.
-                if (!localResource.AllKeys.ContainsKey(resourceKey))
+                // A value that cannot be computed as a constant produces no highlighting, as in
+                // the global check.
+                if (resourceKey != null && !localResource.AllKeys.ContainsKey(resourceKey))
                     return new CannotResolveResource(resourceKeyArgument);
             }
             return null;
