@@ -11,7 +11,7 @@ namespace SydeLor.RGreatEx.Stages.Highlightings {
   /// Shown with the dead-code text style, since an entry equal to the default culture value adds
   /// nothing.
   /// </summary>
-  [ConfigurableSeverityHighlighting(SEVERITY_ID, AttributeId = "ReSharper Dead Code", OverlapResolve = OverlapResolveKind.Warning)]
+  [ConfigurableSeverityHighlighting(SEVERITY_ID, AttributeId = "ReSharper Dead Code", OverlapResolve = OverlapResolveKind.WARNING)]
   internal class ResourceSameWithDefault : HighlightingBase {
     internal const string SEVERITY_ID = "ResourceSameWithDefault";
     private readonly DocumentRange documentRange_;
