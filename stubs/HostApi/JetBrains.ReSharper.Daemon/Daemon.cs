@@ -16,7 +16,7 @@ namespace JetBrains.ReSharper.Daemon
 
   public enum Severity { DO_NOT_SHOW, HINT, SUGGESTION, WARNING, ERROR, INFO }
 
-  public enum OverlapResolveKind { NONE, WARNING, Warning = WARNING, ERROR }
+  public enum OverlapResolveKind { NONE, WARNING, ERROR }
 
   public enum OverlapResolvePolicy { DEFAULT, WARNING, ERROR }
 

@@ -12,7 +12,7 @@ namespace SydeLor.RGreatEx.Stages.Highlightings {
   /// Severity is configurable under SEVERITY_ID; the constructor reads the current setting once, so
   /// later changes do not affect an existing instance.
   /// </summary>
-  [ConfigurableSeverityHighlighting(SEVERITY_ID, OverlapResolve = OverlapResolveKind.Warning)]
+  [ConfigurableSeverityHighlighting(SEVERITY_ID, OverlapResolve = OverlapResolveKind.WARNING)]
   internal class UseMoreSafetyResourceAccessor : HighlightingBase {
     internal const string SEVERITY_ID = "UseMoreSafetyResourceAccessor";
     private readonly IArgumentsOwner argumentsOwner;
