@@ -101,7 +101,7 @@ namespace SydeLor.RGreatEx.Stages.ResourceUsage
                             int argsCount = value.GetFormatArgsCount();
                             // A resource string with no placeholders is never reported, whatever
                             // the argument count, because argsCount must be above zero.
-                            if ((argsCount > 0) && (argsCount != GetArgsCount(argumentsOwner, parametersOwner)))
+                            if ((argsCount > 0) && (argsCount != GetArgsCount(argumentsOwner, parametersOwner, formatParameter)))
                               AddHighlighting(new InvalidResourceUsage(argumentValue));
                             else
                             {
@@ -140,17 +140,19 @@ namespace SydeLor.RGreatEx.Stages.ResourceUsage
     }
 
     /// <summary>
-    /// Counts the call's arguments other than those bound to parameters named "format" or
-    /// "provider" (any case). For Format(provider, "{0} {1}", a, b) the count is 2, to be compared
-    /// with the placeholders in the resource string.
+    /// Counts the call's arguments other than those bound to the format parameter or to parameters
+    /// named "format" or "provider" (any case). For Format(provider, "{0} {1}", a, b) the count is
+    /// 2, to be compared with the placeholders in the resource string.
     /// </summary>
-    private int GetArgsCount(IArgumentsOwner argumentsOwner, IParametersOwner parametersOwner)
+    private int GetArgsCount(IArgumentsOwner argumentsOwner, IParametersOwner parametersOwner, IDeclaredElement formatParameter)
     {
       var count = 0;
       foreach (IArgument argument in argumentsOwner.Arguments)
       {
         string parameterName = psiService.GetParameterName(argument, argumentsOwner, parametersOwner);
         if (string.Equals(parameterName, "format", StringComparison.OrdinalIgnoreCase) || string.Equals(parameterName, "provider", StringComparison.OrdinalIgnoreCase))
+          continue;
+        if (formatParameter.ShortName.EqualsIgnoreCase(parameterName))
           continue;
 
         count++;
