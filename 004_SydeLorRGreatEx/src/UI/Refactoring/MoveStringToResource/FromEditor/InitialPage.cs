@@ -151,7 +151,7 @@ namespace SydeLor.RGreatEx.UI.Refactoring.MoveStringToResource.FromEditor
 
         // Files that cannot produce code are left out of the combo, so it may be empty even when
         // resources exist.
-        return base.Initialize(progressIndicator) && resourceFiles.Count > 0;
+        return base.Initialize(progressIndicator) && this.cmbResourceFile.Items.Count > 0;
       }
       finally
       {
