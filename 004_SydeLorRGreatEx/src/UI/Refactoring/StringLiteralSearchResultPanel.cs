@@ -60,6 +60,8 @@ namespace SydeLor.RGreatEx.UI.Refactoring
 				foreach (var node in View.IterateForward(e => true))
 				{
 					TreeModelNode modelNode = View.ViewToModel(node);
+					if (modelNode == null)
+						continue;
 					var occurence = modelNode.DataValue as TextualOccurence;
 					if (occurence != null && occurence.IsValid && Descriptor.Request.refactoringChanges.ContainsKey(occurence))
 					{
