@@ -280,8 +280,8 @@ namespace SydeLor.RGreatEx.i18n
 			lock (this.SyncObject)
 			{
 				// Checks against allKeys rather than StringByKey so keys of non-string entries are
-				// not reused. This does not call Initialize, so before the first read every
-				// candidate passes and "String1" comes back.
+				// not reused. Initialize runs first so the keys already in the file are loaded.
+				this.Initialize();
 				return ResourceFile.GetUniqueResourceKey(
 					obj => !this.allKeys.ContainsKey(obj));
 			}
@@ -319,7 +319,7 @@ namespace SydeLor.RGreatEx.i18n
 			}
 			lock (this.SyncObject)
 			{
-				// Also skips Initialize, so this reads whatever the last load left behind.
+				this.Initialize();
 				return this.keysByString[value];
 			}
 		}
