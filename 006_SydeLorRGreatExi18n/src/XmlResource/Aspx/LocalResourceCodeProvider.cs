@@ -330,7 +330,7 @@ namespace SydeLor.RGreatEx.i18n.XmlResource.Aspx
         }
 
         /// <summary>
-        /// Searches only the App_LocalResources folder at the project root and only in web
+        /// Searches only the App_LocalResources folder beside the file and only in web
         /// projects; null when none matches.
         /// </summary>
         public static IProjectFile GetLocalResource([NotNull] IProjectFile projectFile)
@@ -342,7 +342,8 @@ namespace SydeLor.RGreatEx.i18n.XmlResource.Aspx
             if (!AspxResxFileProvider.CheckProjectIsWeb(project))
                 return null;
 
-            IProjectItem folder = project.GetSubItem(ResourceFolderName);
+            IProjectItem folder = projectFile.ParentFolder != null
+                ? projectFile.ParentFolder.GetSubItem(ResourceFolderName) : null;
             if (folder == null)
                 return null;
 
