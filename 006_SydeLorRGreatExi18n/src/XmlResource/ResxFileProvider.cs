@@ -61,10 +61,10 @@ namespace SydeLor.RGreatEx.i18n.XmlResource {
         return false;
 
       BuildAction buildAction = BuildActionProperty.GetBuildActionProperty(file);
-      // Web projects also accept resx files built with Compile, for example App_GlobalResources;
+      // Web projects also accept resx files built with Compile or Content, for example App_GlobalResources;
       // other projects accept only embedded resources.
       if (IsWebApplicationProperty.IsWebApplication(file.GetProject()) || file.GetProject().IsWebProject)
-        return buildAction == BuildAction.COMPILE || buildAction == BuildAction.EMBEDDED_RESOURCE;
+        return buildAction == BuildAction.COMPILE || buildAction == BuildAction.CONTENT || buildAction == BuildAction.EMBEDDED_RESOURCE;
       return buildAction == BuildAction.EMBEDDED_RESOURCE;
     }
 
