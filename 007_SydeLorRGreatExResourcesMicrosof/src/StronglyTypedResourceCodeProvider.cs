@@ -129,7 +129,7 @@ namespace SydeLor.RGreatEx.Resources.Microsoft
               var pair = StringLiteralService.GetInstance(expr).CreateMemberInfo(expr);
               if (pair.Second != null)
               {
-                if((pair.Second.MemberKind == MemberKind.Property) && ResourceAccessors.Contains(pair.Second.FullName))
+                if((pair.Second.MemberKind == MemberKind.Method) && ResourceAccessors.Contains(pair.Second.FullName))
                   return StringLiteralService.GetInstance(expr).GetValueSafety(expr);
               }
             }
@@ -172,7 +172,7 @@ namespace SydeLor.RGreatEx.Resources.Microsoft
                 var pair = StringLiteralService.GetInstance(expressionNode).CreateMemberInfo(expressionNode);
                 if (pair.Second != null)
                 {
-                  if ((pair.Second.MemberKind == MemberKind.Property) && ResourceAccessors.Contains(pair.Second.FullName))
+                  if ((pair.Second.MemberKind == MemberKind.Method) && ResourceAccessors.Contains(pair.Second.FullName))
                   {
                     // The containing member is the generated property; it is kept only if it
                     // passes CanRename.
