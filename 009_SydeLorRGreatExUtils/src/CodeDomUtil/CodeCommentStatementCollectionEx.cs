@@ -59,7 +59,7 @@ namespace SydeLor.RGreatEx.Utils.CodeDomUtil {
 
         /// <summary>
         /// Inserts at the same index in reverse, so the lines keep their order at that position.
-        /// Each later string in lines ends up before the earlier ones.
+        /// Each later string in lines ends up after the earlier ones.
         /// </summary>
         public static void Insert([NotNull] this CodeCommentStatementCollection commentCollection, int index, params string[] lines) {
             if (commentCollection == null)
@@ -67,7 +67,8 @@ namespace SydeLor.RGreatEx.Utils.CodeDomUtil {
 
             if (lines != null && lines.Length > 0) {
                 string[] nlSep = new string[] {Environment.NewLine};
-                foreach (var line in lines) {
+                for (int j = lines.Length - 1; j >= 0; j--) {
+                    var line = lines[j];
                     if (string.IsNullOrEmpty(line))
                         continue;
                     var codeLines = line.Split(nlSep, StringSplitOptions.None);
