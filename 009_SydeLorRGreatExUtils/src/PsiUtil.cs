@@ -367,9 +367,9 @@ namespace SydeLor.RGreatEx.Utils
         {
           EditorManager editorManager = EditorManager.GetInstance(projectFile.GetSolution());
           ITextControl textControl = editorManager.GetTextControl(projectFile);
-          // Navigation happens only when the editor for this file exists and is not already
-          // focused. Otherwise the call does nothing, even if the caret is elsewhere.
-          if (textControl != null && textControl.WindowModel.Focused == false)
+          // Navigation happens only when the editor for this file exists. Otherwise the call does
+          // nothing.
+          if (textControl != null)
           {
             // The caret is moved before focus and opening, so the file opens with the target
             // centred.
