@@ -138,6 +138,6 @@ namespace SydeLor.RGreatEx.Utils
             return count2;
         }
 
-        private const string pattern = @"(?<arg>\{\d+(,.*)?(:.*)?\})";
+        private const string pattern = @"(?<arg>\{\d+(,[^}:]*)?(:[^}]*)?\})";
     }
 }
