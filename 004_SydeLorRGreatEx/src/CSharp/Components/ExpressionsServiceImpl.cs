@@ -37,14 +37,13 @@ namespace SydeLor.RGreatEx.CSharp.Components
     }
 
     /// <summary>
-    /// Accepts only a static property declaration whose declared element is also recognised as a
-    /// property. Any other input gives false.
+    /// Accepts only a static property that is also recognised as a property. Any other input
+    /// gives false.
     /// </summary>
     public override bool IsStaticProperty(IDeclaredElement typeMemberDeclaration)
     {
-      var propertyDeclaration = typeMemberDeclaration as IPropertyDeclaration;
-      return propertyDeclaration != null && propertyDeclaration.IsStatic &&
-             IsProperty(propertyDeclaration.DeclaredElement);
+      var property = typeMemberDeclaration as IProperty;
+      return property != null && property.IsStatic && IsProperty(property);
     }
 
     public override bool IsProperty(IDeclaredElement declaredElement)

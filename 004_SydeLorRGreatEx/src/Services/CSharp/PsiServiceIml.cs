@@ -54,10 +54,9 @@ namespace SydeLor.RGreatEx.Services.CSharp
 
     public override bool IsStaticProperty(IDeclaredElement element)
     {
-      // Only a static property declaration counts; a static field or a declared element that is
-      // not a declaration gives false.
-      var propertyDeclaration = element as IPropertyDeclaration;
-      return propertyDeclaration != null && propertyDeclaration.IsStatic && IsProperty(propertyDeclaration.DeclaredElement);
+      // Only a static property counts; a static field gives false.
+      var property = element as IProperty;
+      return property != null && property.IsStatic && IsProperty(property);
     }
 
     public override bool IsProperty(IDeclaredElement element)

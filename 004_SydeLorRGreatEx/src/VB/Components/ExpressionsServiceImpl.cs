@@ -39,12 +39,12 @@ namespace SydeLor.RGreatEx.VB.Components
 
     public override bool IsStaticProperty(IDeclaredElement typeMemberDeclaration)
     {
-      var propertyDeclaration = typeMemberDeclaration as IPropertyDeclaration;
+      var property = typeMemberDeclaration as IProperty;
 
       return 
-        propertyDeclaration != null && 
-        propertyDeclaration.IsStatic && 
-        IsProperty(propertyDeclaration.DeclaredElement);
+        property != null && 
+        property.IsStatic && 
+        IsProperty(property);
     }
 
     public override bool IsProperty(IDeclaredElement declaredElement)
