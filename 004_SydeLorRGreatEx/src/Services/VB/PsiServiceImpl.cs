@@ -248,9 +248,9 @@ namespace SydeLor.RGreatEx.Services.VB
 
         public override IExpression CreateStringLiteral(IPsiModule module, string value)
         {
-            // The value is escaped to regular form and wrapped in quotes, so the factory parses it
-            // as one VB string literal.
-            string expression = string.Format("\"{0}\"", StringLiteralConverter.EscapeToRegular(value));
+            // Quotes are doubled, VB's only escape, and the value wrapped in quotes, so the factory
+            // parses it as one VB string literal.
+            string expression = string.Format("\"{0}\"", StringLiteralConverter.EscapeToVerbatim(value));
             return this.CreateExpression(module, expression);
         }
 
