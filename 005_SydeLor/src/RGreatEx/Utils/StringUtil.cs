@@ -66,6 +66,6 @@ namespace SydeLor.RGreatEx.Utils
             return value.ToUpperInvariant();
         }
 
-        private const string pattern = @"(?<arg>\{\d+(:.*)?\})"; // pattern for filtering formatted string argument placeholders
+        private const string pattern = @"(?<arg>\{\d+(:[^}]*)?\})"; // pattern for filtering formatted string argument placeholders
     }
 }
