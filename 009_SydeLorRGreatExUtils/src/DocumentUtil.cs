@@ -79,8 +79,7 @@ namespace SydeLor.RGreatEx.Utils
 
         /// <summary>
         /// Moves the caret to the start of the range and opens its file. It acts only when the
-        /// range is valid, the file belongs to the project, a text control exists and its window is
-        /// not already focused.
+        /// range is valid, the file belongs to the project and a text control exists.
         /// </summary>
         public static void GoTo(DocumentRange point)
         {
@@ -93,12 +92,9 @@ namespace SydeLor.RGreatEx.Utils
                     ITextControl textControl = editorManager.GetTextControl(projectFile);
                     if (textControl != null)
                     {
-                        if (!textControl.WindowModel.IsFocused.GetValue())
-                        {
-                            textControl.CaretModel.MoveTo(point.TextRange.StartOffset, TextControlScrollType.NONE);
-                            textControl.WindowModel.Focus();
-                            editorManager.OpenProjectFile(projectFile, true);
-                        }
+                        textControl.CaretModel.MoveTo(point.TextRange.StartOffset, TextControlScrollType.NONE);
+                        textControl.WindowModel.Focus();
+                        editorManager.OpenProjectFile(projectFile, true);
                     }
                 }
             }

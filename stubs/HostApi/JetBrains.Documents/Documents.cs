@@ -155,8 +155,6 @@ namespace JetBrains.TextControl
 
   public interface IWindowModel
   {
-    IProperty<bool> IsFocused { get; }
-    bool Focused { get; }
     void Focus();
   }
 
@@ -176,7 +174,6 @@ namespace JetBrains.TextControl
       Document = document;
       this.selection = selection;
       Offset = selection.EndOffset;
-      IsFocused = new Property<bool>("IsFocused", true);
     }
 
     public IDocument Document { get; private set; }
@@ -192,9 +189,7 @@ namespace JetBrains.TextControl
     public void SetRange(TextRange range) { selection = range; Offset = range.EndOffset; }
     public string GetSelectionText() { return Document.GetText().Substring(selection.StartOffset, selection.Length); }
 
-    public IProperty<bool> IsFocused { get; private set; }
-    public bool Focused { get { return IsFocused.GetValue(); } }
-    public void Focus() { IsFocused.SetValue(true); }
+    public void Focus() { }
 
     public void Dispose() { }
   }
