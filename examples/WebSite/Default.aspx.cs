@@ -8,6 +8,8 @@ public partial class _Default : Page
         string title = (string) GetGlobalResourceObject("Site", "Title");
         string missing = (string) GetGlobalResourceObject("Site", "Missing");
         string unknown = (string) GetGlobalResourceObject("Other", "Title");
-        Title = title + missing + unknown;
+        string header = (string) GetLocalResourceObject(title);
+        string footer = (string) GetLocalResourceObject("Footer");
+        Title = title + missing + unknown + header + footer;
     }
 }

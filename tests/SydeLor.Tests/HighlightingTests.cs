@@ -78,6 +78,8 @@ namespace SydeLor.Tests
 				Assert.DoesNotContain("8:65-8:72 INFO CannotResolveResource Cannot resolve the resource field for string literal", found);
 				Assert.Contains("9:67-9:76 INFO CannotResolveResource Cannot resolve the resource field for string literal", found);
 				Assert.Contains("10:59-10:66 INFO CannotResolveResource Cannot resolve the resource field for string literal", found);
+				// A local lookup whose key is no constant is passed over; the next one is still checked.
+				Assert.Contains("12:57-12:65 INFO CannotResolveResource Cannot resolve the resource field for string literal", found);
 			}
 		}
 
