@@ -9,7 +9,7 @@ using Xunit;
 
 namespace SydeLor.Tests
 {
-	/// <summary>The licence jobs through the host program (J25, J26). No licence is made.</summary>
+	/// <summary>The licence jobs through the host program: registration and the check for the same licence on another machine. No licence is made.</summary>
 	public class HostLicenceTests
 	{
 		[Fact]

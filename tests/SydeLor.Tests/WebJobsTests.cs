@@ -8,7 +8,7 @@ using Xunit;
 namespace SydeLor.Tests
 {
 	/// <summary>
-	/// Translation (J7) and the new-version check (J24) against the stand-in web server on this machine, reached through
+	/// Translation and the new-version check against the stand-in web server on this machine, reached through
 	/// the settings the code reads: the proxy settings for the translation page, http_proxy for the version check.
 	/// </summary>
 	public class WebJobsTests
