@@ -50,33 +50,33 @@ namespace SydeLor.RGreatEx.Resources
     {
       // HashSet does not promise to keep the sorted order, so the sort here does not fix which
       // item comes first.
-      HashSet<string> sss = new HashSet<string>(SortByLength(allSuggestions,
+      HashSet<string> suggestions = new HashSet<string>(SortByLength(allSuggestions,
         delegate(string x, string y)
         {
           return x.Length.CompareTo(y.Length);
 
         }));
 
-      sss.AddAll(userSuggestions);
+      suggestions.AddAll(userSuggestions);
 
-      if (sss.Count > 0)
+      if (suggestions.Count > 0)
       {
         switch (suggestionsKind)
         {
           case SuggestionsKind.Shortest:
-            return new Pair<string, HashSet<string>>(FindShortest(sss), sss);
+            return new Pair<string, HashSet<string>>(FindShortest(suggestions), suggestions);
 
           case SuggestionsKind.Longest:
-            return new Pair<string, HashSet<string>>(FindLongest(sss), sss);
+            return new Pair<string, HashSet<string>>(FindLongest(suggestions), suggestions);
 
           case SuggestionsKind.UserTemplate:
             // Chooses only from template names even when other suggestions exist.
-            return new Pair<string, HashSet<string>>(FindShortest(userSuggestions), sss);
+            return new Pair<string, HashSet<string>>(FindShortest(userSuggestions), suggestions);
         }
 
         // Smart takes the first item of the unsorted set, so its choice follows set enumeration
         // order.
-        return new Pair<string, HashSet<string>>(allSuggestions.Count > 0 ? allSuggestions.ToArray()[0] : sss.ToArray()[0], sss);
+        return new Pair<string, HashSet<string>>(allSuggestions.Count > 0 ? allSuggestions.ToArray()[0] : suggestions.ToArray()[0], suggestions);
       }
       // A null name signals that nothing could be suggested.
       return new Pair<string, HashSet<string>>(null, new HashSet<string>());

@@ -101,41 +101,41 @@ namespace SydeLor.RGreatEx.Utils
         /// </summary>
         private static int GetBracesCount(string value)
         {
-            int count1 = 0;
-            int count2 = 0;
+            int openBraces = 0;
+            int pairs = 0;
             int length = value.Length;
-            for (int index1 = 0; index1 < length; ++index1)
+            for (int index = 0; index < length; ++index)
             {
-                char ch1 = value[index1];
-                int index2 = index1 + 1;
-                switch (ch1)
+                char ch = value[index];
+                int next = index + 1;
+                switch (ch)
                 {
                     case '{':
-                        if (index2 < length && value[index2] == '{')
+                        if (next < length && value[next] == '{')
                         {
-                            ++index1;
+                            ++index;
                             continue;
                         }
 
-                        ++count1;
+                        ++openBraces;
                         break;
                     case '}':
-                        if (index2 < length && value[index2] == '}')
+                        if (next < length && value[next] == '}')
                         {
-                            ++index1;
+                            ++index;
                             continue;
                         }
 
-                        if (count1 > 0)
+                        if (openBraces > 0)
                         {
-                            --count1;
-                            ++count2;
+                            --openBraces;
+                            ++pairs;
                         }
                         break;
                 }
             }
 
-            return count2;
+            return pairs;
         }
 
         private const string pattern = @"(?<arg>\{\d+(,[^}:]*)?(:[^}]*)?\})";
