@@ -21,7 +21,7 @@ namespace SydeLor.RGreatEx.Services.VB
     /// anything not VB-specific falls through to the base class.
     /// </summary>
     [LanguageSpecificImplementation("VBASIC", typeof(PsiService))]
-    internal class PsiServiceImpl : PsiServiceImlBase
+    internal class PsiServiceImpl : PsiServiceImplBase
     {
         public override PsiLanguageType LanguageType
         {

@@ -15,7 +15,7 @@ using SydeLor.RGreatEx.Services.PSI;
 
 namespace SydeLor.RGreatEx.Services
 {
-    internal class PsiServiceImlBase : PsiService
+    internal class PsiServiceImplBase : PsiService
     {
         #region Methods
 

@@ -20,7 +20,7 @@ namespace SydeLor.RGreatEx.Services.CSharp
   /// C# implementation of PsiService; anything not handled here falls through to the base class.
   /// </summary>
   [LanguageSpecificImplementation("CSHARP", typeof(PsiService))]
-  internal class PsiServiceIml : PsiServiceImlBase
+  internal class PsiServiceImpl : PsiServiceImplBase
   {
     public override PsiLanguageType LanguageType
     {
