@@ -1,5 +1,6 @@
 using System.Linq;
 using JetBrains.Application;
+using StandIn;
 using Xunit;
 
 namespace SydeLor.Tests
@@ -80,6 +81,27 @@ namespace SydeLor.Tests
 				Assert.Contains("10:59-10:66 INFO CannotResolveResource Cannot resolve the resource field for string literal", found);
 				// A local lookup whose key is no constant is passed over; the next one is still checked.
 				Assert.Contains("12:57-12:65 INFO CannotResolveResource Cannot resolve the resource field for string literal", found);
+			}
+		}
+
+		[Fact]
+		public void FormatCallsOfAResourceAreCheckedAndMadeSafe() {
+			using (var editor = new Editor()) {
+				// Count is "{0} of {1}".
+				ProjectFile program = editor.Solution.AllFiles.Single(f => f.Name == "Program.cs");
+				System.IO.File.WriteAllText(program.Location.FullPath, editor.Read(Program).Replace("temp\");\n", "temp\");\n" +
+					"            string both = string.Format(Properties.Resources.Count, index, total);\n            string one = string.Format(Properties.Resources.Count, index);\n"));
+				Host.Documents(editor.Solution).Reload(program);
+				string[] found = editor.Highlightings(Program);
+				Assert.Contains("30:40-30:66 WARNING InvalidResourceUsage The number of format arguments differs from the default culture.", found);
+				Assert.DoesNotContain(found, h => h.StartsWith("29:"));
+
+				ProjectFile resources = editor.Solution.AllFiles.Single(f => f.Name == "Resources.resx");
+				resources.CustomTool = "SharedSafeResx";
+				CustomTools.Run(resources);
+				Assert.Contains("29:27-29:82 HINT UseMoreSafetyResourceAccessor Use safe resource accessor", editor.Highlightings(Program));
+				editor.RunBehindLicenceCheck(Program + ":29:40", "Use the typed resource accessor");
+				Assert.Equal("string both = CsApp.Properties.Resources.CountFormat(index, total);", editor.Line(Program, 29));
 			}
 		}
 

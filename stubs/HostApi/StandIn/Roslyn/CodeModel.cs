@@ -341,14 +341,17 @@ namespace StandIn.Roslyn
       return null;
     }
 
-    /// <summary>The parameter that a [StringFormatMethod("name")] attribute marks as the format string.</summary>
+    /// <summary>The parameter that a [StringFormatMethod("name")] attribute marks as the format string; of the
+    /// framework's String.Format overloads, as the host's external annotations tell, "format".</summary>
     public IParameter StringFormatParameter
     {
       get
       {
+        string name;
         AttributeData attribute = Symbol.GetAttributes().FirstOrDefault(a => a.AttributeClass != null && a.AttributeClass.Name == "StringFormatMethodAttribute");
-        if (attribute == null || attribute.ConstructorArguments.Length == 0) return null;
-        string name = attribute.ConstructorArguments[0].Value as string;
+        if (attribute != null && attribute.ConstructorArguments.Length > 0) name = attribute.ConstructorArguments[0].Value as string;
+        else if (Symbol.Name == "Format" && Symbol.ContainingType != null && Symbol.ContainingType.SpecialType == SpecialType.System_String) name = "format";
+        else return null;
         return Parameters.FirstOrDefault(p => p.ShortName == name);
       }
     }
