@@ -1,5 +1,4 @@
 using System.Linq;
-using StandIn;
 using Xunit;
 
 namespace SydeLor.Tests
@@ -68,9 +67,7 @@ namespace SydeLor.Tests
 				editor.RunBehindLicenceCheck(File + ":17:25", back);
 				Assert.Equal("int mask = 255;", editor.Line(File, 17));
 				// A long literal keeps its suffix both ways, so its type stays long.
-				ProjectFile program = editor.Solution.AllFiles.Single(f => f.Name == "Program.cs");
-				System.IO.File.WriteAllText(program.Location.FullPath, editor.Read(File).Replace("int mask = 255;", "long mask = 255L;"));
-				Host.Documents(editor.Solution).Reload(program);
+				editor.Replace(File, "int mask = 255;", "long mask = 255L;");
 				editor.RunBehindLicenceCheck(File + ":17:26", "Convert to hex");
 				Assert.Equal("long mask = 0xffL;", editor.Line(File, 17));
 				editor.RunBehindLicenceCheck(File + ":17:26", back);

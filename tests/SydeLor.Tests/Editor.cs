@@ -129,6 +129,14 @@ namespace SydeLor.Tests
 
 		public string Read(string relativePath) { return files.Read(relativePath); }
 
+		/// <summary>Replaces text in the file on disk and reloads its document, as an edit outside the editor is taken in; returns the file.</summary>
+		public ProjectFile Replace(string relativePath, string oldText, string newText) {
+			ProjectFile file = Solution.FindFile(Path.Combine(Solution.Folder, relativePath));
+			File.WriteAllText(file.Location.FullPath, Read(relativePath).Replace(oldText, newText));
+			Host.Documents(Solution).Reload(file);
+			return file;
+		}
+
 		public void Dispose() {
 			container.Shutdown();
 			files.Dispose();

@@ -88,10 +88,8 @@ namespace SydeLor.Tests
 		public void FormatCallsOfAResourceAreCheckedAndMadeSafe() {
 			using (var editor = new Editor()) {
 				// Count is "{0} of {1}".
-				ProjectFile program = editor.Solution.AllFiles.Single(f => f.Name == "Program.cs");
-				System.IO.File.WriteAllText(program.Location.FullPath, editor.Read(Program).Replace("temp\");\n", "temp\");\n" +
-					"            string both = string.Format(Properties.Resources.Count, index, total);\n            string one = string.Format(Properties.Resources.Count, index);\n"));
-				Host.Documents(editor.Solution).Reload(program);
+				editor.Replace(Program, "temp\");\n", "temp\");\n" +
+					"            string both = string.Format(Properties.Resources.Count, index, total);\n            string one = string.Format(Properties.Resources.Count, index);\n");
 				string[] found = editor.Highlightings(Program);
 				Assert.Contains("30:40-30:66 WARNING InvalidResourceUsage The number of format arguments differs from the default culture.", found);
 				Assert.DoesNotContain(found, h => h.StartsWith("29:"));

@@ -100,10 +100,8 @@ namespace SydeLor.Tests
 		[Fact]
 		public void CustomToolsRegenerateTheTypedClass() {
 			using (var editor = new Editor()) {
-				ProjectFile strings = editor.Solution.AllFiles.Single(f => f.Name == "Strings.resx");
-				File.WriteAllText(strings.Location.FullPath, editor.Read("VbApp/Strings.resx").Replace("</root>",
-					"  <data name=\"Goodbye\" xml:space=\"preserve\"><value>Good bye, {0}</value></data>\n</root>"));
-				Host.Documents(editor.Solution).Reload(strings);
+				ProjectFile strings = editor.Replace("VbApp/Strings.resx", "</root>",
+					"  <data name=\"Goodbye\" xml:space=\"preserve\"><value>Good bye, {0}</value></data>\n</root>");
 				CustomTools.Run(strings);
 				Assert.Contains("Friend Shared ReadOnly Property Goodbye() As String", editor.Read("VbApp/Strings.Designer.vb"));
 				// The plug-in's own generator: a public class with a Format method for a format string.

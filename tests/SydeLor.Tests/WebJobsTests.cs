@@ -33,10 +33,8 @@ namespace SydeLor.Tests
 				WorkflowRunner.PageInitialized = page => page.Enabled = true;
 				try {
 					// ResourceNotTranslated on the default file: "Press any key" is translated into German, its letters kept.
-					ProjectFile resources = editor.Solution.AllFiles.Single(f => f.Name == "Resources.resx");
-					File.WriteAllText(resources.Location.FullPath, editor.Read("CsApp/Properties/Resources.resx").Replace("</root>",
-						"  <data name=\"PressKey\" xml:space=\"preserve\"><value>Press any key</value></data>\n</root>"));
-					Host.Documents(editor.Solution).Reload(resources);
+					editor.Replace("CsApp/Properties/Resources.resx", "</root>",
+						"  <data name=\"PressKey\" xml:space=\"preserve\"><value>Press any key</value></data>\n</root>");
 					editor.SetPageValues("cmbLanguageFrom=English", "cmbLanguageTo=German", "btnTranslate=click");
 					editor.RunBehindLicenceCheck("CsApp/Properties/Resources.resx:25:15", "Translate into German");
 					Assert.Contains("<value>Drücken beliebige Taste</value>", editor.Read("CsApp/Properties/Resources.de.resx"));
