@@ -12,8 +12,8 @@ namespace SydeLor.RGreatEx.Utils
     {
         /// <summary>
         /// In a web application project the whole project is visited, because dependents may sit
-        /// anywhere in it. Another valid project gives an empty list, and only an invalid parent
-        /// folder reaches the sibling scan.
+        /// anywhere in it. In another project the parent folder's items are scanned, and an invalid
+        /// parent folder gives an empty list.
         /// </summary>
         [NotNull]
         public static IList<IProjectFile> GetDependentFiles2([NotNull] this IProjectFile projectItem)
@@ -28,9 +28,9 @@ namespace SydeLor.RGreatEx.Utils
                     project.Accept(visitor);
                     return visitor.DependentFiles;
                 }
-                else
-                    return EmptyArray<IProjectFile>.Instance;
             }
+            else
+                return EmptyArray<IProjectFile>.Instance;
             List<IProjectFile> result = new List<IProjectFile>();
             foreach (IProjectItem item in parent.GetSubItems())
             {

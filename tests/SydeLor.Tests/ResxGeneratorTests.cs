@@ -18,6 +18,8 @@ namespace SydeLor.Tests
 				writer.AddResource("Welcome", "Hello {0}, you have {1} mails");
 				writer.AddResource("Bad\tKey", "x");
 				writer.AddResource("Culture", "taken by the generated property");
+				writer.AddResource("Farewell", "Bye");
+				writer.AddResource("farewell", "bye");
 			}
 			ResxGenerator generator = new ResxGenerator(new CSharpCodeProvider());
 			CodeCompileUnit unit = generator.Generate(resx, "Strings", "App.Resources", false, null);
@@ -31,8 +33,8 @@ namespace SydeLor.Tests
 			CodeMemberMethod format = type.Members.OfType<CodeMemberMethod>().Single(m => m.Name == "WelcomeFormat");
 			Assert.Equal(2, format.Parameters.Count);
 
-			Assert.Equal(new[] { "Bad\tKey", "Culture" }, generator.Errors.Select(e => e.ResourceKey).OrderBy(k => k).ToArray());
-			Assert.DoesNotContain(type.Members.OfType<CodeMemberProperty>(), p => p.Name.Contains("Key"));
+			Assert.Equal(new[] { "Bad\tKey", "Culture", "farewell" }, generator.Errors.Select(e => e.ResourceKey).OrderBy(k => k).ToArray());
+			Assert.DoesNotContain(type.Members.OfType<CodeMemberProperty>(), p => p.Name.Contains("Key") || p.Name == "Farewell");
 		}
 	}
 }

@@ -101,9 +101,9 @@ namespace SydeLor.RGreatEx.Resources
 		/// Generates CodeDom for resources read by a RESX reader
 		/// </summary>
 		public CodeCompileUnit Generate(ResXResourceReader resourceReader, string typeName, string typeNamespace, bool isPublic, string resourceNamespace) {
-			// Keys are compared ignoring case, so Add throws ArgumentException when two resources
-			// differ only by case.
-			Dictionary<string, ResXDataNode> dict = new Dictionary<string, ResXDataNode>(StringComparer.InvariantCultureIgnoreCase);
+			// Keys are kept as they are; VerifyResourceNames drops and reports those that differ
+			// only by case.
+			Dictionary<string, ResXDataNode> dict = new Dictionary<string, ResXDataNode>();
 			foreach (DictionaryEntry entry in resourceReader)
 				dict.Add((string)entry.Key, (ResXDataNode)entry.Value);
 			return Generate(dict, typeName, typeNamespace, isPublic, resourceNamespace);
@@ -194,12 +194,12 @@ namespace SydeLor.RGreatEx.Resources
 				identifier = CodeDomUtil.VerifyIdentifier(codeDomProvider, entry.Key);
 				// The runtime lookup uses entry.Value.Name, the original resource name, because
 				// the sorted key may be the escaped identifier.
-				if (EmitResourceAccessors(identifier, entry.Value.Name, entry.Value, wrapper, !isPublic, true, entry.Value.Comment)) {
+				if (EmitResourceAccessors(identifier, entry.Value.Name, entry.Value, wrapper, !isPublic, useStatic, entry.Value.Comment)) {
 					// Only string resources yield a value here, and a positive placeholder count
 					// adds a Format method.
 					argCount = CodeDomUtil.GetFormatArgsCount(GetStringValue(entry.Value));
 					if (argCount > 0) 
-						EmitFormatResourceAccessors(identifier, entry.Value.Name, argCount, wrapper, !isPublic, true);
+						EmitFormatResourceAccessors(identifier, entry.Value.Name, argCount, wrapper, !isPublic, useStatic);
 				} else 
 					errors.Add(new ErrorData(entry.Value.Name, entry.Value));
 			}

@@ -134,15 +134,15 @@ namespace SydeLor.RGreatEx.CSharp.Stages.Processes
                 {
                     foreach (var resourceFile in globalResources[className])
                     {
-                        // Only the first file in the class-name group is checked: the loop returns
-                        // on its first pass either way.
+                        // Every file in the class-name group is checked; a key in any culture
+                        // resolves.
                         if (resourceFile.AllKeys.ContainsKey(resourceKey))
                             return new UseMoreSafetyResourceAccessor(expression);
-
-                        // If the key is missing from that file, the warning is placed on the
-                        // resourceKey argument.
-                        return new CannotResolveResource(args["resourceKey"]);
                     }
+
+                    // If the key is missing from every file, the warning is placed on the
+                    // resourceKey argument.
+                    return new CannotResolveResource(args["resourceKey"]);
                 }
                 else
                     return new CannotResolveResource(args["className"]);

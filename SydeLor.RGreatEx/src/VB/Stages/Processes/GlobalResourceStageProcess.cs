@@ -130,15 +130,15 @@ namespace SydeLor.RGreatEx.VB.Stages.Processes
             {
                 if (globalResources.ContainsKey(className))
                 {
-                    // Only the first file grouped under the class name is checked; the loop
-                    // returns on its first pass.
+                    // Every file grouped under the class name is checked; a key in any of them
+                    // resolves.
                     foreach (ResourceFile resourseFile in globalResources[className])
                     {
                         // Even a found key yields a highlighting, of the
                         // UseMoreSafetyResourceAccessor kind, not null.
                         if (resourseFile.AllKeys.ContainsKey(resourceKey)) return new UseMoreSafetyResourceAccessor(expression);
-                        return new CannotResolveResource(args["resourceKey"]);
                     }
+                    return new CannotResolveResource(args["resourceKey"]);
                 }
                 else return new CannotResolveResource(args["className"]);
             }
