@@ -101,8 +101,8 @@ namespace SydeLor.RGreatEx.Resources
 		/// Generates CodeDom for resources read by a RESX reader
 		/// </summary>
 		public CodeCompileUnit Generate(ResXResourceReader resourceReader, string typeName, string typeNamespace, bool isPublic, string resourceNamespace) {
-			// Keys are kept as they are; VerifyResourceNames drops and reports those that differ
-			// only by case.
+			// Keys are kept as they are; of two that differ only by case, VerifyResourceNames drops
+			// both and reports the later one.
 			Dictionary<string, ResXDataNode> dict = new Dictionary<string, ResXDataNode>();
 			foreach (DictionaryEntry entry in resourceReader)
 				dict.Add((string)entry.Key, (ResXDataNode)entry.Value);
